@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Common.ImageQuality.CommonData;
 using Nova.DMLayer.Object.ScanBoard;
 
@@ -15,7 +16,8 @@ namespace Commom.Helper
         /// </summary>
         public static KeyValuePair<CollectModelParent, ImageEngineCollectInfo> GetImageQualityList(ReceiverCard card)
         {
-            throw new NotImplementedException();
+            string modeName = card.Modes.ElementAtOrDefault(card.SelectChipModelIndex);
+            return ImageQuiltyHelper.GetConfigByJson(card).FirstOrDefault(x => x.Key.ModeName == modeName);
         }
 
         /// <summary>
