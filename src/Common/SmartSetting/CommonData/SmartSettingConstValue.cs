@@ -1,4 +1,6 @@
 using Nova.DMLayer.Common;
+using Nova.DMLayer.Object;
+using Nova.DMLayer.Object.ScanBoard;
 
 namespace Common.SmartSetting.CommonData
 {
@@ -23,6 +25,16 @@ namespace Common.SmartSetting.CommonData
     /// </summary>
     public class NextStepParam
     {
-        public ModuleChipType ChipType { get; set; }
+        /// <summary>
+        /// 当前接收卡第一个模组的芯片类型，没有接收卡时为Unknown
+        /// </summary>
+        public ModuleChipType ChipType
+        {
+            get
+            {
+                ReceiverCard card = CommonConstValue.Instance.ReceiverCardInstance;
+                return card == null ? ModuleChipType.Unknown : (ModuleChipType)card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType;
+            }
+        }
     }
 }

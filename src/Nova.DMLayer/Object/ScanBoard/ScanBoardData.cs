@@ -20,6 +20,53 @@ namespace Nova.DMLayer.Object.ScanBoard
         /// 芯片寄存器组
         /// </summary>
         public List<ChipRegisterGroup> ChipRegisterGroups { get; set; } = new List<ChipRegisterGroup>();
+
+        /// <summary>
+        /// 接收卡组数据，第一组为0x02000000起的512字节组数据
+        /// </summary>
+        public List<GroupData> GroupDataList { get; set; } = new List<GroupData>() { new GroupData() { Address = 0x2000000, Data = new byte[512] } };
+
+        /// <summary>
+        /// RAM表
+        /// </summary>
+        public List<RamTable> RamTables { get; set; } = new List<RamTable>();
+
+        /// <summary>
+        /// OE表
+        /// </summary>
+        public byte[] OETable { get; set; }
+
+        /// <summary>
+        /// 场频1.0参数
+        /// </summary>
+        public byte[] AutoAdjustRefreshRateData { get; set; }
+
+        /// <summary>
+        /// 四代DCLK RAM
+        /// </summary>
+        public byte[] DclkRam { get; set; }
+
+        /// <summary>
+        /// 四代锁存RAM
+        /// </summary>
+        public byte[] LatchRam { get; set; }
+
+        /// <summary>
+        /// 四代GCLK RAM
+        /// </summary>
+        public byte[] GclkRam { get; set; }
+    }
+
+    /// <summary>
+    /// 一张RAM表：编号、地址和数据
+    /// </summary>
+    public class RamTable
+    {
+        public int Number { get; set; }
+
+        public uint Address { get; set; }
+
+        public byte[] Data { get; set; }
     }
 
     /// <summary>
@@ -61,6 +108,15 @@ namespace Nova.DMLayer.Object.ScanBoard
         /// Gamma亮度比例
         /// </summary>
         public float GammaLumRatio { get; set; } = 1f;
+
+        /// <summary>
+        /// 红、绿、蓝亮度（0-255）
+        /// </summary>
+        public byte RedBrightness { get; set; } = 0xFF;
+
+        public byte GreenBrightness { get; set; } = 0xFF;
+
+        public byte BlueBrightness { get; set; } = 0xFF;
     }
 
     /// <summary>
@@ -120,6 +176,22 @@ namespace Nova.DMLayer.Object.ScanBoard
     public class ModuleInfo
     {
         public int DriverChipType { get; set; }
+
+        /// <summary>
+        /// 模组在箱体中的位置和大小（像素）
+        /// </summary>
+        public int X { get; set; }
+
+        public int Y { get; set; }
+
+        public int Width { get; set; }
+
+        public int Height { get; set; }
+
+        /// <summary>
+        /// 模组所接的数据组，同一数据组的模组按列表顺序级联
+        /// </summary>
+        public int DataGroup { get; set; }
     }
 
     /// <summary>

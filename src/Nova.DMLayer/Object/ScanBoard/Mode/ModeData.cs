@@ -7,6 +7,11 @@ namespace Nova.DMLayer.Object.ScanBoard.Mode
     /// </summary>
     public class GroupData
     {
+        /// <summary>
+        /// 起始地址
+        /// </summary>
+        public uint Address { get; set; }
+
         public byte[] Data { get; set; }
     }
 
