@@ -1028,11 +1028,11 @@ namespace ScanBoardAccessor
                 {
                     if (string.IsNullOrWhiteSpace(filename))
                     {
-                        filename = CommandFile + @"\CommandThree.txt";
+                        filename = Path.Combine(CommandFile, "CommandThree.txt");
                     }
                     else
                     {
-                        filename = CommandFile + @"\" + filename;
+                        filename = Path.Combine(CommandFile, filename);
                     }
 
                     if (!Directory.Exists(CommandFile))
@@ -1087,11 +1087,11 @@ namespace ScanBoardAccessor
                 {
                     if (string.IsNullOrWhiteSpace(filename))
                     {
-                        filename = CommandFile + @"\CommandThree.txt";
+                        filename = Path.Combine(CommandFile, "CommandThree.txt");
                     }
                     else
                     {
-                        filename = CommandFile + @"\" + filename;
+                        filename = Path.Combine(CommandFile, filename);
                     }
                     if (!Directory.Exists(CommandFile))
                     {

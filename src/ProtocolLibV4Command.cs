@@ -519,11 +519,11 @@ namespace ScanBoardAccessor
                     {
                         // An empty or whitespace name falls back to CommandFour.txt. A given name
                         // is always placed under the CMD folder.
-                        filename = CommandFile + "\\CommandFour.txt";
+                        filename = Path.Combine(CommandFile, "CommandFour.txt");
                     }
                     else
                     {
-                        filename = CommandFile + "\\" + filename;
+                        filename = Path.Combine(CommandFile, filename);
                     }
 
                     if (!Directory.Exists(CommandFile))
