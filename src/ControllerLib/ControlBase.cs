@@ -1,6 +1,9 @@
-using System;
 using System.Collections.Generic;
+using System.Net.Http;
+using Newtonsoft.Json;
 using ProtocalLibComomon;
+using SI.ControllerMode.Equipment;
+using SI.ControllerNetworkLayer;
 
 namespace ControllerLib
 {
@@ -14,23 +17,26 @@ namespace ControllerLib
         /// </summary>
         public string GetGamamJsonStr(List<ulong> ids, float gamma, int type)
         {
-            throw new NotImplementedException();
+            return JsonConvert.SerializeObject(new { receiverCardIds = ids, gamma = gamma, type = type });
         }
 
         /// <summary>
-        /// Gamma的地址，来自选中设备
+        /// Gamma的地址，来自第一个选中设备；无选中设备时返回null
         /// </summary>
         public string GetGamamUrl()
         {
-            throw new NotImplementedException();
+            List<AbstractEquipment> list = SelectedEquipmentManager.Instance.SelectedEquipmentList;
+            string ip = list == null || list.Count == 0 ? null : list[0].IpAddress;
+            return XxControllerCabinetController.Instance.GetUrl(ip, "/api/v1/device/cabinet/gamma");
         }
 
         /// <summary>
-        /// 发送JSON到地址
+        /// 发送JSON到地址，无应答或失败时返回UnSendException
         /// </summary>
         public PackageResult SendURLData(string json, string url)
         {
-            throw new NotImplementedException();
+            string body = XxControllerCabinetController.Instance.Send(HttpMethod.Put, url, json, XxControllerCabinetController.DefaultTimeoutSeconds);
+            return body == null ? PackageResult.UnSendException : PackageResult.Success;
         }
     }
 }

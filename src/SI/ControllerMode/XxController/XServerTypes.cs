@@ -5,6 +5,20 @@ namespace SI.ControllerMode.XxController
     /// </summary>
     public class XServerDisplayParams
     {
+        /// <summary>
+        /// 接收卡ID
+        /// </summary>
+        public ulong ReceiverCardId { get; set; }
+
+        /// <summary>
+        /// Gamma值
+        /// </summary>
+        public float Gamma { get; set; }
+
+        /// <summary>
+        /// Gamma类型
+        /// </summary>
+        public int GammaType { get; set; }
     }
 
     /// <summary>
@@ -12,5 +26,19 @@ namespace SI.ControllerMode.XxController
     /// </summary>
     public class XServerScreenInfo
     {
+        /// <summary>
+        /// 屏体ID
+        /// </summary>
+        public int ScreenId { get; set; }
+
+        /// <summary>
+        /// 输出宽度
+        /// </summary>
+        public int Width { get; set; }
+
+        /// <summary>
+        /// 输出高度
+        /// </summary>
+        public int Height { get; set; }
     }
 }
