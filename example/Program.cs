@@ -5,18 +5,20 @@ using Nova.DMLayer.Object.ScanBoard;
 using ScanBoardAccessor;
 using SI.ControllerMode;
 using SI.ControllerMode.Equipment;
+using SI.ControllerMode.XxController;
 using Stubs;
 
 namespace Example
 {
     /// <summary>
-    /// 调用方示例：选中模拟接收卡，设置亮度、测试帧和刷新频率，再打印接收卡寄存器
+    /// 调用方示例：选中模拟接收卡，设置亮度、测试帧和刷新频率，经模拟控制器刷新接收卡和Gamma，再打印接收卡寄存器
     /// </summary>
     public static class Program
     {
         public static void Main()
         {
-            SimulatedReceiverCard device = new SimulatedReceiverCard() { Id = 1 };
+            using SimulatedController controller = new SimulatedController(new ulong[] { 1 }, 2.2f, 1920, 1080);
+            SimulatedReceiverCard device = new SimulatedReceiverCard() { Id = 1, IpAddress = controller.Address };
             CommonConstValue.Instance.ReceiverCardInstance = new ReceiverCard();
             SelectedEquipmentManager.Instance.SelectedEquipmentList = new List<AbstractEquipment>() { device };
             SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode = EquipmentConnectionMode.Ethernet;
@@ -28,6 +30,15 @@ namespace Example
                     command.SendNomalBright(50),
                     command.SendTestFrame(0x05),
                     command.SendFrequency(3840));
+            }
+
+            // 控制器刷新：ECO连接下接收卡刷新和Gamma经HTTP发到选中设备的控制器
+            SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode = EquipmentConnectionMode.ECO;
+            ProtocolLibV3Command v3 = new ProtocolLibV3Command();
+            Console.WriteLine("Controller at {0}: UpdateState {1}, UpdateGamma(2.5) {2}", controller.Address, v3.UpdateState(), v3.UpdateGamma(2.5f));
+            foreach (XServerDisplayParams cabinet in (List<XServerDisplayParams>)v3.GetDisplayParamsOfTopologicalScreen(controller.Address))
+            {
+                Console.WriteLine("  receiver card {0}: gamma {1}, refreshed {2} time(s)", cabinet.ReceiverCardId, cabinet.Gamma, controller.ReceiverCardUpdates.Count);
             }
 
             Console.WriteLine("Registers written to the simulated receiver card, in order:");
