@@ -17,7 +17,7 @@ namespace SI.ControllerNetworkLayer
         /// <summary>
         /// 调用方未给超时时间时的超时（秒），无应答时尽快返回失败
         /// </summary>
-        public const int DefaultTimeoutSeconds = 3;
+        internal const int DefaultTimeoutSeconds = 3;
 
         private static readonly HttpClient client = new HttpClient() { Timeout = Timeout.InfiniteTimeSpan };
 
@@ -68,7 +68,7 @@ namespace SI.ControllerNetworkLayer
         /// <summary>
         /// 控制器地址，ip为空时返回null
         /// </summary>
-        public string GetUrl(string ip, string path)
+        internal string GetUrl(string ip, string path)
         {
             return string.IsNullOrEmpty(ip) ? null : "http://" + ip + path;
         }
@@ -80,7 +80,7 @@ namespace SI.ControllerNetworkLayer
         /// <param name="url">完整地址</param>
         /// <param name="json">JSON内容，可为null</param>
         /// <param name="timeoutSeconds">超时时间（秒）</param>
-        public string Send(HttpMethod method, string url, string json, int timeoutSeconds)
+        internal string Send(HttpMethod method, string url, string json, int timeoutSeconds)
         {
             if (string.IsNullOrEmpty(url))
             {
@@ -103,7 +103,7 @@ namespace SI.ControllerNetworkLayer
                     }
                 }
             }
-            catch (Exception ex) when (ex is HttpRequestException || ex is OperationCanceledException || ex is UriFormatException || ex is IOException)
+            catch (Exception ex)
             {
                 LogHelper.WriteLog(string.Format("控制器请求失败：{0}", url), ex);
                 return null;
