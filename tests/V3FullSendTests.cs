@@ -70,19 +70,28 @@ namespace ScanBoardAccessor.Tests
         }
 
         [Fact]
-        public void EcoSendsOneBinPageWithTheSameWritesAsThePerPackagePath()
+        public void EcoSendsOneBinPageWithTheSameWritesThenRefreshesTheController()
         {
             Chip.Blocks.Add(new Block() { RegisterAddr = 0x3001000, Data = new byte[] { 0x11, 0x22 } });
-            Card.VarData.DisplayParam.Gamma.IsCustomGamma = true;
             v3.SendScanBord();
             List<string> perPackage = WriteLog(Device);
 
-            SimulatedReceiverCard eco = new SimulatedReceiverCard() { Id = 2 };
-            SelectedEquipmentManager.Instance.SelectedEquipmentList = new List<AbstractEquipment>() { eco };
-            SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode = EquipmentConnectionMode.ECO;
+            using (SimulatedController controller = new SimulatedController(new ulong[] { 2 }, 2.2f, 1920, 1080))
+            {
+                SimulatedReceiverCard eco = new SimulatedReceiverCard() { Id = 2, IpAddress = controller.Address };
+                SelectedEquipmentManager.Instance.SelectedEquipmentList = new List<AbstractEquipment>() { eco };
+                SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode = EquipmentConnectionMode.ECO;
 
-            Assert.Equal(PackageResult.Success, v3.SendScanBord());
-            Assert.Equal(perPackage, WriteLog(eco));
+                Assert.Equal(PackageResult.Success, v3.SendScanBord());
+                Assert.Equal(perPackage, WriteLog(eco));
+                Assert.Equal(new ulong[] { 2 }, Assert.Single(controller.ReceiverCardUpdates));
+                Assert.Equal(SendScanBoardParameters.Instance.GammaValue, controller.Cabinets[0].Gamma);
+
+                Card.VarData.DisplayParam.Gamma.IsCustomGamma = true;
+                controller.Cabinets[0].Gamma = 2.2f;
+                Assert.Equal(PackageResult.Success, v3.SendScanBord());
+                Assert.Equal(2.2f, controller.Cabinets[0].Gamma);
+            }
         }
 
         [Fact]
