@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using Common.Params;
 using Nova.DMLayer.Common;
 using Nova.DMLayer.Object.ModuleFlash;
@@ -79,6 +81,25 @@ namespace ScanBoardAccessor.Tests
                 }
                 return stream.ToArray();
             }
+        }
+
+        /// <summary>
+        /// Selects a second simulated card behind the controller stand-in, on the given connection
+        /// </summary>
+        protected static SimulatedReceiverCard SelectBehind(SimulatedController controller, EquipmentConnectionMode mode)
+        {
+            SimulatedReceiverCard device = new SimulatedReceiverCard() { Id = 2, IpAddress = controller.Address };
+            SelectedEquipmentManager.Instance.SelectedEquipmentList = new List<AbstractEquipment>() { device };
+            SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode = mode;
+            return device;
+        }
+
+        /// <summary>
+        /// The writes a card received, in order, as comparable text
+        /// </summary>
+        protected static List<string> WriteLog(SimulatedReceiverCard device)
+        {
+            return device.Writes.Select(w => string.Format("{0:X}+{1}:{2}", w.Address, w.Offset, Convert.ToHexString(w.Data))).ToList();
         }
 
         public override void Dispose()

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -8,7 +7,6 @@ using Common.Public.Enums;
 using PDLayer.Bin;
 using ProtocalLibComomon;
 using SI.ControllerMode;
-using SI.ControllerMode.Equipment;
 using Stubs;
 using Xunit;
 
@@ -26,11 +24,6 @@ namespace ScanBoardAccessor.Tests
         private byte[] LastWrite(uint address)
         {
             return Device.Writes.Last(w => w.Address == address).Data;
-        }
-
-        private List<string> WriteLog(SimulatedReceiverCard device)
-        {
-            return device.Writes.Select(w => w.Address.ToString("X8") + ":" + Convert.ToHexString(w.Data)).ToList();
         }
 
         [Fact]
@@ -78,9 +71,7 @@ namespace ScanBoardAccessor.Tests
 
             using (SimulatedController controller = new SimulatedController(new ulong[] { 2 }, 2.2f, 1920, 1080))
             {
-                SimulatedReceiverCard eco = new SimulatedReceiverCard() { Id = 2, IpAddress = controller.Address };
-                SelectedEquipmentManager.Instance.SelectedEquipmentList = new List<AbstractEquipment>() { eco };
-                SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode = EquipmentConnectionMode.ECO;
+                SimulatedReceiverCard eco = SelectBehind(controller, EquipmentConnectionMode.ECO);
 
                 Assert.Equal(PackageResult.Success, v3.SendScanBord());
                 Assert.Equal(perPackage, WriteLog(eco));

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -45,11 +44,6 @@ namespace ScanBoardAccessor.Tests
         private List<byte[]> TagWrites(int tag)
         {
             return Device.Writes.Where(w => w.Address == tag).Select(w => w.Data).ToList();
-        }
-
-        private static List<string> WriteLog(SimulatedReceiverCard device)
-        {
-            return device.Writes.Select(w => string.Format("{0:X}+{1}:{2}", w.Address, w.Offset, Convert.ToHexString(w.Data))).ToList();
         }
 
         [Fact]
@@ -100,9 +94,7 @@ namespace ScanBoardAccessor.Tests
 
             using (SimulatedController controller = new SimulatedController(new ulong[] { 2 }, 2.2f, 1920, 1080))
             {
-                SimulatedReceiverCard ethernet = new SimulatedReceiverCard() { Id = 2, IpAddress = controller.Address };
-                SelectedEquipmentManager.Instance.SelectedEquipmentList = new List<AbstractEquipment>() { ethernet };
-                SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode = EquipmentConnectionMode.Ethernet;
+                SimulatedReceiverCard ethernet = SelectBehind(controller, EquipmentConnectionMode.Ethernet);
 
                 Assert.Equal(PackageResult.Success, v4.SendScanBord());
                 Assert.Equal(online, WriteLog(ethernet));
