@@ -476,7 +476,7 @@ namespace ScanBoardAccessor
                 var value = modelCommonParams.FirstOrDefault(f => f.Item1 == card.Modes.ElementAtOrDefault(card.SelectChipModelIndex));
                 if (value != null)
                 {
-                    lowGrayCalculation = value.Item2.GrayCoefficient;
+                    lowGrayCalculation = ImageEngineConverter.ConvertLowGraySetToValue(value.Item2.GrayCoefficient);
                     num = value.Item2.GrayNumber;
                 }
                 Dictionary<GammaSource, List<Dictionary<bool, int[]>>> gt = GammaCommon.Instance.GetGammaTable(lowGrayCalculation, num);
@@ -1852,7 +1852,7 @@ namespace ScanBoardAccessor
                     uint[] info = null;
                     if (ConstFunctionList.Instance.IsSupportNew22bit)
                     {
-                        info = GammaOperate.Get22BitPlusGammaTable(this.card.ConstData.CapabilityParam.IsHighValid, this.card.ConstData.CapabilityParam.MaxGamma, (int)card.ConstData.CapabilityParam.GrayDepth, this.card.VarData.DisplayParam.Gamma.RGammaInfo.Value, this.card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType, this.card.VarData.DisplayParam.GammaLumRatio);
+                        info = GammaOperate.Get22BitPlusGammaTable(this.card.ConstData.CapabilityParam.IsHighValid, this.card.ConstData.CapabilityParam.MaxGamma, (int)card.ConstData.CapabilityParam.GrayDepth, (float)gammaValue, this.card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType, this.card.VarData.DisplayParam.GammaLumRatio);
                     }
                     else
                     {

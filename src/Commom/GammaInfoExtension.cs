@@ -1,4 +1,3 @@
-using System;
 using Nova.DMLayer.Object.DisplayParam;
 
 namespace Commom.Helper
@@ -13,7 +12,15 @@ namespace Commom.Helper
         /// </summary>
         public static byte[] TwoToByte(this GammaInfo info, int n)
         {
-            throw new NotImplementedException();
+            byte[] data = new byte[info.GammaTable.Length * n];
+            for (int i = 0; i < info.GammaTable.Length; i++)
+            {
+                for (int j = 0; j < n && j < 4; j++)
+                {
+                    data[i * n + j] = (byte)(info.GammaTable[i] >> (j * 8));
+                }
+            }
+            return data;
         }
 
         /// <summary>
@@ -21,7 +28,7 @@ namespace Commom.Helper
         /// </summary>
         public static byte[] ToByte(this GammaInfo info)
         {
-            throw new NotImplementedException();
+            return info.TwoToByte(4);
         }
     }
 }
