@@ -18,9 +18,24 @@ namespace Common.Public.Enums
     /// </summary>
     public enum SourceBitDepth
     {
+        /// <summary>
+        /// 256点
+        /// </summary>
         eBitDepth8,
+
+        /// <summary>
+        /// 512点
+        /// </summary>
         eBitDepth9,
+
+        /// <summary>
+        /// 1024点
+        /// </summary>
         eBitDepth10,
+
+        /// <summary>
+        /// 256点，表宽多2位（与自定义Gamma表×4同一刻度）
+        /// </summary>
         eBitDepth16A
     }
 
