@@ -7,10 +7,12 @@ using Common.Params;
 using Nova.DMLayer.Common;
 using Nova.DMLayer.Object.ModuleFlash;
 using Nova.DMLayer.Object.ScanBoard;
+using ProtocalLibComomon;
 using ScanBoardAccessor.CommonMode;
 using SI.ControllerMode;
 using SI.ControllerMode.Equipment;
 using Stubs;
+using Xunit;
 
 namespace ScanBoardAccessor.Tests
 {
@@ -84,20 +86,24 @@ namespace ScanBoardAccessor.Tests
         }
 
         /// <summary>
-        /// Selects a second simulated card behind the controller stand-in, on the given connection
+        /// Sends once to the selected card, then again to a card behind a controller stand-in on
+        /// the given connection, and checks that both cards received the same writes in order.
+        /// The caller disposes the returned controller.
         /// </summary>
-        protected static SimulatedReceiverCard SelectBehind(SimulatedController controller, EquipmentConnectionMode mode)
+        protected SimulatedController SendAgainBehindController(Func<PackageResult> send, EquipmentConnectionMode mode)
         {
+            send();
+            List<string> first = WriteLog(Device);
+            SimulatedController controller = new SimulatedController(new ulong[] { 2 }, 2.2f, 1920, 1080);
             SimulatedReceiverCard device = new SimulatedReceiverCard() { Id = 2, IpAddress = controller.Address };
             SelectedEquipmentManager.Instance.SelectedEquipmentList = new List<AbstractEquipment>() { device };
             SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode = mode;
-            return device;
+            Assert.Equal(PackageResult.Success, send());
+            Assert.Equal(first, WriteLog(device));
+            return controller;
         }
 
-        /// <summary>
-        /// The writes a card received, in order, as comparable text
-        /// </summary>
-        protected static List<string> WriteLog(SimulatedReceiverCard device)
+        private static List<string> WriteLog(SimulatedReceiverCard device)
         {
             return device.Writes.Select(w => string.Format("{0:X}+{1}:{2}", w.Address, w.Offset, Convert.ToHexString(w.Data))).ToList();
         }

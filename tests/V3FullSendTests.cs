@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ChipCommon.Enums;
@@ -66,15 +65,8 @@ namespace ScanBoardAccessor.Tests
         public void EcoSendsOneBinPageWithTheSameWritesThenRefreshesTheController()
         {
             Chip.Blocks.Add(new Block() { RegisterAddr = 0x3001000, Data = new byte[] { 0x11, 0x22 } });
-            v3.SendScanBord();
-            List<string> perPackage = WriteLog(Device);
-
-            using (SimulatedController controller = new SimulatedController(new ulong[] { 2 }, 2.2f, 1920, 1080))
+            using (SimulatedController controller = SendAgainBehindController(() => v3.SendScanBord(), EquipmentConnectionMode.ECO))
             {
-                SimulatedReceiverCard eco = SelectBehind(controller, EquipmentConnectionMode.ECO);
-
-                Assert.Equal(PackageResult.Success, v3.SendScanBord());
-                Assert.Equal(perPackage, WriteLog(eco));
                 Assert.Equal(new ulong[] { 2 }, Assert.Single(controller.ReceiverCardUpdates));
                 Assert.Equal(SendScanBoardParameters.Instance.GammaValue, controller.Cabinets[0].Gamma);
 

@@ -89,15 +89,8 @@ namespace ScanBoardAccessor.Tests
         [Fact]
         public void OfflineConnectionsSendOneTlvPageWithTheSameWritesThenRefreshTheController()
         {
-            v4.SendScanBord();
-            List<string> online = WriteLog(Device);
-
-            using (SimulatedController controller = new SimulatedController(new ulong[] { 2 }, 2.2f, 1920, 1080))
+            using (SimulatedController controller = SendAgainBehindController(() => v4.SendScanBord(), EquipmentConnectionMode.Ethernet))
             {
-                SimulatedReceiverCard ethernet = SelectBehind(controller, EquipmentConnectionMode.Ethernet);
-
-                Assert.Equal(PackageResult.Success, v4.SendScanBord());
-                Assert.Equal(online, WriteLog(ethernet));
                 Assert.Equal(new[] { 1 }, controller.CabinetStateOps);
                 Assert.Equal(SendScanBoardParameters.Instance.GammaValue, controller.Cabinets[0].Gamma);
             }
