@@ -78,7 +78,7 @@ namespace ScanBoardAccessor.Tests
         }
 
         [Fact]
-        public void NcpSendKeepsTheBatchForTheCommandFile()
+        public void NcpSendsKeepTheBatchForTheCommandFile()
         {
             Assert.Equal(PackageResult.Success, v3.SendScanBord(isNCP: true));
 
@@ -86,6 +86,10 @@ namespace ScanBoardAccessor.Tests
             Assert.Contains(v3.binPackAge, p => p.ScanboardAddr == 0x24000000);
             Assert.Equal(0x10000C6u, v3.binPackAge.Last().ScanboardAddr);
             Assert.False(v3.isSaveFile);
+
+            Assert.Equal(PackageResult.Success, v3.SetMutiModeData(isNCP: true));
+            Assert.Contains(v3.binPackAge, p => p.ScanboardAddr == 0xE000000);
+            Assert.Empty(Device.Writes);
         }
 
         [Fact]

@@ -97,13 +97,17 @@ namespace ScanBoardAccessor.Tests
         }
 
         [Fact]
-        public void NcpSendKeepsTheBatchEvenOnline()
+        public void NcpSendsKeepTheBatchEvenOnline()
         {
             Assert.Equal(PackageResult.Normal, v4.SendScanBord(isNCP: true));
 
             Assert.Empty(Device.Writes);
             Assert.Equal((uint)Def.ClrAdjRegisterTagAddr.ClrAdjParamToSpiFlash, v4.tlvBinPackage.Last().TagAddr);
             Assert.False(v4.isSaveFile);
+
+            Assert.Equal(PackageResult.Normal, v4.SetMutiModeData(isNCP: true));
+            Assert.Contains(v4.tlvBinPackage, p => p.TagAddr == 0xA0);
+            Assert.Empty(Device.Writes);
         }
 
         [Fact]
