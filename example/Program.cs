@@ -41,6 +41,12 @@ namespace Example
                 Console.WriteLine("  receiver card {0}: gamma {1}, refreshed {2} time(s)", cabinet.ReceiverCardId, cabinet.Gamma, controller.ReceiverCardUpdates.Count);
             }
 
+            // 大发送：选中模式的芯片插件；App.config的SaveCommand为true，批次记入程序目录下的CMD文件夹
+            CommonConstValue.Instance.ReceiverCardInstance.ChipList.Add(new SimulatedChipPlugin());
+            CommonConstValue.Instance.ReceiverCardInstance.Modes.Add("Normal");
+            CommonConstValue.Instance.ReceiverCardInstance.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType = (int)Nova.DMLayer.Common.ModuleChipType.Chip_Common;
+            Console.WriteLine("Full send (ECO): V3 {0}, V4 {1}, command log in {2}", v3.SendScanBord(), new ProtocolLibV4Command().SendScanBord(), Common.Params.ConstPathValue.CMDFilePath);
+
             Console.WriteLine("Registers written to the simulated receiver card, in order:");
             foreach (DeviceWrite write in device.Writes)
             {

@@ -112,6 +112,7 @@ namespace ScanBoardAccessor.Tests
         {
             ConstFunctionList.Instance.IsSupportScanCbb = false;
             ConstFunctionList.Instance.IsSupportScanP615 = false;
+            ConstFunctionList.Instance.IsSupportHighBitDepth = false;
             ON_OFF_State.Instance.IsXbitEN = false;
             ConstValue.IsFirstSendBigTable = true;
             ConstValue.TempCalibrationData = null;

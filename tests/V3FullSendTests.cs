@@ -62,6 +62,18 @@ namespace ScanBoardAccessor.Tests
         }
 
         [Fact]
+        public void HighBitDepthTablesOfTheFullSendMatchSendGamma()
+        {
+            ConstFunctionList.Instance.IsSupportHighBitDepth = true;
+            Card.ChipListImageQuality.Add("{\"ModeName\":\"Normal\",\"ModelCommonParam\":{\"GrayCoefficient\":2,\"GrayNumber\":3}}");
+            v3.SendScanBord();
+            byte[] fullSend = LastWrite(0x33500000);
+
+            v3.SendGamma(Card.VarData.DisplayParam.Gamma.RGammaInfo.Value, true);
+            Assert.Equal(fullSend, LastWrite(0x33500000));
+        }
+
+        [Fact]
         public void EcoSendsOneBinPageWithTheSameWritesThenRefreshesTheController()
         {
             Chip.Blocks.Add(new Block() { RegisterAddr = 0x3001000, Data = new byte[] { 0x11, 0x22 } });
