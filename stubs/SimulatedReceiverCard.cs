@@ -53,7 +53,7 @@ namespace Stubs
         {
             if (!IsOnline)
             {
-                return PackageResult.OtherException;
+                return PackageResult.ConnectionDialog;
             }
             if (package is PackageRequestV3 v3)
             {
@@ -88,7 +88,7 @@ namespace Stubs
         {
             if (!IsOnline)
             {
-                return new ReadResult() { State = PackageResult.OtherException };
+                return new ReadResult() { State = PackageResult.ConnectionDialog };
             }
             if (package is PackageRequest v4)
             {

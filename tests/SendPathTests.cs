@@ -234,8 +234,8 @@ namespace ScanBoardAccessor.Tests
         public void SendToAnOfflineEquipmentFails()
         {
             Device.IsOnline = false;
-            Assert.Equal(PackageResult.OtherException, v3.SendTestFrame(0x05));
-            Assert.Equal(PackageResult.OtherException, v4.SendTestFrame(0x05));
+            Assert.Equal(PackageResult.ConnectionDialog, v3.SendTestFrame(0x05));
+            Assert.Equal(PackageResult.ConnectionDialog, v4.SendTestFrame(0x05));
             Assert.Empty(Device.Writes);
         }
     }

@@ -109,7 +109,7 @@ namespace ScanBoardAccessor.Tests
         {
             Device.IsOnline = false;
 
-            Assert.Equal(PackageResult.OtherException, v3.SendScanBord());
+            Assert.Equal(PackageResult.ConnectionDialog, v3.SendScanBord());
             Assert.Equal(PackageResult.ConnectionDialog, v3.SetMutiModeData());
             Assert.Equal(PackageResult.ConnectionDialog, v3.SendFrequencyData());
             Assert.Equal(PackageResult.ConnectionDialog, v3.SendScanBordSmartParam(true));
