@@ -257,22 +257,5 @@ namespace ScanBoardAccessor.Tests
             Assert.Equal(new byte[] { 1, 2, 5, 6, 3, 4, 7, 8 }, Device.ReadTag(Tag.ScanBoardRegisterTable.VarietyFreqAllpassL, 0, 8));
             Assert.Equal(PackageResult.ParameterException, v4.Set18BitGammaTable(Tuple.Create(low, low, low, high, high, (byte[])null)));
         }
-
-        [Fact]
-        public void GamutMatrixKeepsTheWhitePointAndIsIdentityForOneGamut()
-        {
-            ColorGamut target = new ColorGamut() { RedX = 0.64, RedY = 0.33, GreenX = 0.30, GreenY = 0.60, BlueX = 0.15, BlueY = 0.06, WhiteX = 0.3127, WhiteY = 0.3290 };
-            ColorGamut led = new ColorGamut() { RedX = 0.70, RedY = 0.29, GreenX = 0.17, GreenY = 0.73, BlueX = 0.13, BlueY = 0.05, WhiteX = 0.3127, WhiteY = 0.3290 };
-
-            Tuple<int[], double[]> same = ColorManagerCoefConvert.GetICCMatrixCoef(new ColorGamutInfo() { TargetColorGamnut = target, LEDColorGamnut = target });
-            Assert.Equal(new[] { 1024, 0, 0, 0, 1024, 0, 0, 0, 1024 }, same.Item1);
-
-            double[] matrix = ColorManagerCoefConvert.GetICCMatrixCoef(new ColorGamutInfo() { TargetColorGamnut = target, LEDColorGamnut = led }).Item2;
-            for (int row = 0; row < 3; row++)
-            {
-                Assert.Equal(1.0, matrix[row * 3] + matrix[row * 3 + 1] + matrix[row * 3 + 2], 9);
-            }
-            Assert.True(matrix[0] < 1 && matrix[4] < 1 && matrix[8] < 1);
-        }
     }
 }

@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ChipCommon.Enums;
+using Common.ImageQuality.CommonData;
 using Common.Params;
 using Common.Public.Enums;
+using Newtonsoft.Json;
 using PDLayer.Bin;
 using ProtocalLibComomon;
 using SI.ControllerMode;
@@ -71,6 +74,32 @@ namespace ScanBoardAccessor.Tests
 
             v3.SendGamma(Card.VarData.DisplayParam.Gamma.RGammaInfo.Value, true);
             Assert.Equal(fullSend, LastWrite(0x33500000));
+        }
+
+        [Fact]
+        public void ColourGamutMatrixIsIdentityForOneGamutAndKeepsTheWhitePoint()
+        {
+            ColorGamut target = new ColorGamut() { RedX = 0.64, RedY = 0.33, GreenX = 0.30, GreenY = 0.60, BlueX = 0.15, BlueY = 0.06, WhiteX = 0.3127, WhiteY = 0.3290 };
+            ColorGamut led = new ColorGamut() { RedX = 0.70, RedY = 0.29, GreenX = 0.17, GreenY = 0.73, BlueX = 0.13, BlueY = 0.05, WhiteX = 0.3127, WhiteY = 0.3290 };
+            foreach (ColorGamut source in new[] { target, led })
+            {
+                Card.ChipListImageQuality = new List<string>() { JsonConvert.SerializeObject(new { ModeName = "Normal", ColorGamutInfo = new ColorGamutInfo() { TargetColorGamnut = target, LEDColorGamnut = source } }) };
+                v3.SendScanBord();
+            }
+
+            byte[] low = Device.Writes.First(w => w.Address == 0x2000130).Data;
+            byte[] high = Device.Writes.First(w => w.Address == 0x200017D).Data;
+            Assert.Equal(new byte[10], low);
+            Assert.Equal(new byte[] { 4, 0, 0, 0, 4, 0, 0, 0, 4 }, high);
+
+            low = LastWrite(0x2000130);
+            high = LastWrite(0x200017D);
+            for (int row = 0; row < 3; row++)
+            {
+                int[] coef = Enumerable.Range(row * 3, 3).Select(i => (int)(short)(low[i + 1] | (high[i] << 8))).ToArray();
+                Assert.InRange(coef.Sum(), 1022, 1026);
+                Assert.True(coef[row] < 1024);
+            }
         }
 
         [Fact]
