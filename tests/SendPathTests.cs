@@ -177,6 +177,25 @@ namespace ScanBoardAccessor.Tests
         }
 
         [Fact]
+        public void V4SmartSettersAndModuleProgramAnswerByDesign()
+        {
+            byte[] data = { 1 };
+            PackageResult[] answers =
+            {
+                v4.SetSmartMode(SmartSetMode.Open), v4.SetOEPority(ModuleOEPolarityType.HIGH), v4.SetKillMode(KillMode.Nothing),
+                v4.SetSerialRGBCode(1), v4.SetConcurrentRGBCode(1), v4.SetScancbbRGBCode(1), v4.SetDataGroupInModule(1),
+                v4.ReloadScanParamFromSpiFlash(), v4.SetDataGroupSequenceInModule(data), v4.SetRowsCtrlByDataGroupInModule(data),
+                v4.SetStartPositionOfDataGroupInModule(data), v4.SeModuleDataDirectionType(ModuleDataDirectionType.BT656),
+                v4.SetModulePointTable(data), v4.SetSmartModeGenerateLineTable(), v4.SendParamBeforeDistribute()
+            };
+            Assert.All(answers, a => Assert.Equal(PackageResult.UnDefined, a));
+            Assert.Equal(PackageResult.UnSendException, v4.SendScanBordSmartParam(true));
+            Assert.Equal(PackageResult.ParameterException, v4.SendModuleProgram(""));
+            Assert.Equal(PackageResult.Normal, v4.SendModuleProgram("module.bin"));
+            Assert.Empty(Device.Writes);
+        }
+
+        [Fact]
         public void V4ScannerXBitEnIsReadModifyWrite()
         {
             v4.SendChipRegisterData(new byte[0], 0);

@@ -103,6 +103,17 @@ namespace ScanBoardAccessor.Tests
         }
 
         [Fact]
+        public void FixValueReplacesTheFrequencyFieldOfTheThermalTable()
+        {
+            v3.SendScanBord();
+            Assert.Equal(new byte[] { 120, 0 }, Device.Read(0x45000201, 2));
+
+            v3.SendFixVlaue(300.7f);
+            v3.SendScanBord();
+            Assert.Equal(new byte[] { 0x2C, 0x01 }, Device.Read(0x45000201, 2));
+        }
+
+        [Fact]
         public void EcoSendsOneBinPageWithTheSameWritesThenRefreshesTheController()
         {
             Chip.Blocks.Add(new Block() { RegisterAddr = 0x3001000, Data = new byte[] { 0x11, 0x22 } });
