@@ -36,7 +36,7 @@ namespace Stubs
             {
                 Cabinets.Add(new XServerDisplayParams() { ReceiverCardId = id, Gamma = gamma });
             }
-            Screen = new XServerScreenInfo() { ScreenId = 1, Width = width, Height = height };
+            screen = new XServerScreenInfo() { ScreenId = 1, Width = width, Height = height };
 
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -61,7 +61,7 @@ namespace Stubs
         /// <summary>
         /// 屏体输出信息
         /// </summary>
-        public XServerScreenInfo Screen { get; private set; }
+        private readonly XServerScreenInfo screen;
 
         /// <summary>
         /// 每次刷新接收卡请求中的接收卡ID
@@ -116,7 +116,7 @@ namespace Stubs
                 case "GET /api/v1/device/cabinet/displayparams":
                     return JsonConvert.SerializeObject(Cabinets);
                 case "GET /api/v1/screen/output":
-                    return JsonConvert.SerializeObject(new List<XServerScreenInfo>() { Screen });
+                    return JsonConvert.SerializeObject(new List<XServerScreenInfo>() { screen });
                 case "PUT /api/v1/device/receivingcard/update":
                     ReceiverCardUpdates.Add(JObject.Parse(body)["receiverCardIds"].ToObject<List<ulong>>());
                     return "{}";

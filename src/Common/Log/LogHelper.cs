@@ -14,7 +14,7 @@ namespace Common.Log
         /// <summary>
         /// 日志文件夹
         /// </summary>
-        public static string LogFolder { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
+        private static readonly string LogFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
 
         public static void WriteLog(string caption, string content, ErrLevel level = ErrLevel.Info)
         {
