@@ -45,6 +45,11 @@ namespace Example
             CommonConstValue.Instance.ReceiverCardInstance.ChipList.Add(new SimulatedChipPlugin());
             CommonConstValue.Instance.ReceiverCardInstance.Modes.Add("Normal");
             CommonConstValue.Instance.ReceiverCardInstance.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType = (int)Nova.DMLayer.Common.ModuleChipType.Chip_Common;
+            // 配置好的接收卡带有防死机数据和四代DCLK、锁存、GCLK RAM，两种大发送都发送它们
+            CommonConstValue.Instance.ReceiverCardInstance.Scanboard02Info.SendDataDisplay = new byte[0x100];
+            CommonConstValue.Instance.ReceiverCardInstance.ConstData.DclkRam = new byte[0x100];
+            CommonConstValue.Instance.ReceiverCardInstance.ConstData.LatchRam = new byte[0x100];
+            CommonConstValue.Instance.ReceiverCardInstance.ConstData.GclkRam = new byte[0x100];
             Console.WriteLine("Full send (ECO): V3 {0}, V4 {1}, command log in {2}", v3.SendScanBord(), new ProtocolLibV4Command().SendScanBord(), Common.Params.ConstPathValue.CMDFilePath);
 
             Console.WriteLine("Registers written to the simulated receiver card, in order:");

@@ -382,6 +382,7 @@ namespace ScanBoardAccessor
 
                 if (ret != PackageResult.Success)
                 {
+                    isSaveFile = false;
                     return ret;
                 }
             }
@@ -3633,7 +3634,7 @@ namespace ScanBoardAccessor
                 return CalibrationSolidTime;
             // For 256 x 256, (262144 + 65535) * 380 / 65536 = 1899 and 262144 / 256 * 0.5 = 512,
             // giving 2411 ms. The constant 2412 is the fallback when the card is null.
-            float ramClear = (card.VarData.Width * card.VarData.Height * 4 + 65535) * 380 / 65536;
+            float ramClear = (card.VarData.Width * card.VarData.Height * 4 + 65535L) * 380 / 65536;
             float ramCorrect = (card.VarData.Width * card.VarData.Height * 4 / 256) * 0.5f;
             int iTime = (int)(ramClear + ramCorrect);
             if (iTime < 1000) iTime = 1000; //最小时间控制
@@ -3654,7 +3655,7 @@ namespace ScanBoardAccessor
                 return CalibrationSolidOverTime;
             // For 256 x 256, (262144 + 65535) * 2000 / 65536 = 9999 and 1024 * 1.5 = 1536, giving
             // 11535 ms. The cap here is 100000, not 120000.
-            float wClear = (card.VarData.Width * card.VarData.Height * 4 + 65535) * 2000 / 65536;
+            float wClear = (card.VarData.Width * card.VarData.Height * 4 + 65535L) * 2000 / 65536;
             float wCorrect = (card.VarData.Width * card.VarData.Height * 4 / 256) * 1.5f;
             int iTime = (int)(wClear + wCorrect);
             if (iTime < 1000) iTime = 1000; //最小时间控制
@@ -3675,7 +3676,7 @@ namespace ScanBoardAccessor
             float _tempVar = 2300F;
             // For 256 x 256, 2300 + (196608 + 65535) * 380 / 65536 + 196608 / 256 / 2 = 2300 +
             // 1519 + 384 = 4203 ms.
-            float _tempVar1 = (card.VarData.Width * card.VarData.Height * 3 + 65535) * 380 / 65536;
+            float _tempVar1 = (card.VarData.Width * card.VarData.Height * 3 + 65535L) * 380 / 65536;
             float _tempVar2 = (card.VarData.Width * card.VarData.Height * 3 / 256 / 2);
             int iTime = (int)(_tempVar + _tempVar1 + _tempVar2);
             if (iTime < 1000) iTime = 1000; //最小时间控制
@@ -3696,7 +3697,7 @@ namespace ScanBoardAccessor
             float _tempVar = 2300F;
             // For 256 x 256, 2300 + 262143 * 2000 / 65536 + 768 * 1.5 = 2300 + 7999 + 1152 = 11451
             // ms.
-            float _tempVar1 = (card.VarData.Width * card.VarData.Height * 3 + 65535) * 2000 / 65536;
+            float _tempVar1 = (card.VarData.Width * card.VarData.Height * 3 + 65535L) * 2000 / 65536;
             float _tempVar2 = (card.VarData.Width * card.VarData.Height * 3 / 256) * 1.5f;
             int iTime = (int)(_tempVar + _tempVar1 + _tempVar2);
             if (iTime < 1000) iTime = 1000; //最小时间控制

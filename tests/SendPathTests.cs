@@ -238,6 +238,13 @@ namespace ScanBoardAccessor.Tests
             Assert.Equal(32000, v4.GetCalibrationCorrectOverTime(Card));
             Assert.Equal(15000, v4.GetSolidTime(Card));
 
+            Card.VarData.Width = 512;
+            Card.VarData.Height = 512;
+            Assert.Equal(8507, v3.GetCalibrationSolidTime(Card));
+            Assert.Equal(40143, v3.GetCalibrationSolidOverTime(Card));
+            Assert.Equal(8775, v3.GetFactoryAreaTheoryTime(Card));
+            Assert.Equal(32907, v3.GetFactoryAreaOverTime(Card));
+
             Assert.Equal(v3.SolidTime, v3.GetSolidTime(null));
             Assert.Equal(v3.CalibrationSolidTime, v3.GetCalibrationSolidTime(null));
             Assert.Equal(v3.CalibrationSolidOverTime, v3.GetCalibrationSolidOverTime(null));

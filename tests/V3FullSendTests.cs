@@ -150,10 +150,14 @@ namespace ScanBoardAccessor.Tests
             Device.IsOnline = false;
 
             Assert.Equal(PackageResult.ConnectionDialog, v3.SendScanBord());
+            Device.IsOnline = true;
+            Assert.Equal(PackageResult.Success, v3.SendTestFrame(7));
+            Assert.Equal(new byte[] { 7 }, Device.Read(0x2000101, 1));
+            Device.IsOnline = false;
             Assert.Equal(PackageResult.ConnectionDialog, v3.SetMutiModeData());
             Assert.Equal(PackageResult.ConnectionDialog, v3.SendFrequencyData());
             Assert.Equal(PackageResult.ConnectionDialog, v3.SendScanBordSmartParam(true));
-            Assert.Empty(Device.Writes);
+            Assert.Single(Device.Writes);
         }
 
         [Fact]
