@@ -330,11 +330,11 @@ namespace ScanBoardAccessor
                 decodeInterface = chip.CodeChipList[chip.SelectIndex] as IDecodeCbbInterface;
             }
 
-            // The bad-point register flag is set before the send data is built below. icChip is
-            // assumed non-null when the chip supports CBB or P615.
+            // The bad-point register flag is set before the send data is built below, on a chip
+            // plug-in that has the CBB interface.
             if (baseprop != null && ((baseprop.SupportCbb && ConstFunctionList.Instance.IsSupportScanCbb) || (baseprop.SupportP615 && ConstFunctionList.Instance.IsSupportScanP615)))
             {
-                icChip.SetRegisterBadPoint(false);
+                icChip?.SetRegisterBadPoint(false);
             }
 
             //获取发送数据的包
@@ -910,12 +910,11 @@ namespace ScanBoardAccessor
                 }
             }
             //获取模组通用配置,若有配置项则发低灰校正与相位抖动开关
-            if (modelCommonParams == null || modelCommonParams.Any() == false)
+            if (modelCommonParams == null || modelCommonParams.Any() == false || !imageTemp.Any())
             {
                 return;
             }
-            // This relies on at least one mode entry having matched above. First throws when none
-            // did.
+            // At least one mode entry matched above, so First has an entry.
             var newTemp = modelCommonParams.FirstOrDefault(x => x.Item1 == imageTemp.First().Key.ModeName);// 过滤，筛选指定模式参数
             if (newTemp?.Item2 != null)
             {
@@ -1784,8 +1783,8 @@ namespace ScanBoardAccessor
                     }
 
                     // Outside a batch, the high bit-depth tables go out at once as one bin
-                    // package. Inside a batch, they are appended to binPackAge and the whole
-                    // buffer collected so far is sent, including packets queued earlier.
+                    // package. Inside a batch, they are only appended to binPackAge and go out
+                    // with the rest of the batch at its flush.
                     if (!isSaveFile)
                     {
                         return dataAccessor.SendBinData(prkgs.ToBinPackage(), true);
@@ -1796,7 +1795,7 @@ namespace ScanBoardAccessor
                         {
                             binPackAge.Add(item);
                         }
-                        return dataAccessor.SendBinData(binPackAge.ToBinPackage(), true);
+                        return PackageResult.Undefined;
                     }
                 }
 
@@ -1914,7 +1913,11 @@ namespace ScanBoardAccessor
                             prkgs.Add(GetPackage(timeoutX22.Item6, 0x2A000C00));
                         }
                         //发送
-                        SendScanBoardParameters.Instance.Accessor.SendBinData(prkgs.ToBinPackage(), true);
+                        PackageResult binResult = SendScanBoardParameters.Instance.Accessor.SendBinData(prkgs.ToBinPackage(), true);
+                        if (binResult != PackageResult.Success)
+                        {
+                            return binResult;
+                        }
                     }
                     else
                     {
@@ -1928,10 +1931,10 @@ namespace ScanBoardAccessor
 
                 byte[] data = new byte[1];
                 // The gamma register stores gamma * 10 truncated to a byte. Bit 6 is set when the
-                // truncated remainder is at least 0.05. For example, 2.35 gives 23.5, which
+                // truncated remainder is at least 0.5. For example, 2.35 gives 23.5, which
                 // becomes 23 (0x17) with bit 6 set, so 0x57 is sent.
                 data[0] = (byte)(gammaValue * 10);
-                if (gammaValue * 10 - (byte)(gammaValue * 10) >= 0.05) //修整档位四舍五入的问题
+                if (gammaValue * 10 - (byte)(gammaValue * 10) >= 0.5) //修整档位四舍五入的问题
                     data[0] = (byte)(data[0] | 0x40);
 
                 return SendPackage(GetPackage(data, 0x2000000), true, null, false, clientTimeout);
@@ -3121,9 +3124,8 @@ namespace ScanBoardAccessor
             if (baseprop != null && ((baseprop.SupportCbb && ConstFunctionList.Instance.IsSupportScanCbb) || (baseprop.SupportP615 && ConstFunctionList.Instance.IsSupportScanP615)))
             {
                 // In the smart send the bad-point register flag is set to true, while SendScanBord
-                // sets it to false. icChip is assumed non-null whenever the chip supports CBB or
-                // P615.
-                icChip.SetRegisterBadPoint(true);
+                // sets it to false. A chip plug-in without the CBB interface is skipped.
+                icChip?.SetRegisterBadPoint(true);
             }
 
             //获取发送数据的包
@@ -3150,9 +3152,9 @@ namespace ScanBoardAccessor
 
             if (card.Scanboard02Info.SendDataDisplay != null)
             {
-                // The display data is address-patched in place before being queued. The card's
-                // copy therefore keeps the patched content after this call.
-                icChip.IReplacecbbAddress(card.Scanboard02Info.SendDataDisplay, false);
+                // When the chip has the CBB interface, the display data is address-patched in
+                // place before being queued. The card's copy then keeps the patched content.
+                icChip?.IReplacecbbAddress(card.Scanboard02Info.SendDataDisplay, false);
                 SendPackage(GetPackage(card.Scanboard02Info.SendDataDisplay, 0x2000800, 0, 0, 0, 0), true);//防死机
             }
 

@@ -1047,9 +1047,9 @@ namespace ScanBoardAccessor
 
                 byte[] freq = new byte[1];
                 // This byte is gamma×10, truncated, with 0x40 set when the remainder is at least
-                // 0.05. For example, 2.35 gives 23 | 0x40 = 0x57, and 2.2 gives 22 = 0x16.
+                // 0.5. For example, 2.35 gives 23 | 0x40 = 0x57, and 2.2 gives 22 = 0x16.
                 freq[0] = (byte)(gamma * 10);
-                if ((gamma * 10 - (byte)(gamma * 10)) >= 0.05)
+                if ((gamma * 10 - (byte)(gamma * 10)) >= 0.5)
                     freq[0] |= 0x40;
                 return SendPackage(this.GetPackage(freq, (uint)GlobalDefine.ScanBoardRegisterTable.Freq_Gamma, 0), isPublicD, listEquip, isBroad, clientTimeout);
             }

@@ -113,6 +113,7 @@ namespace ScanBoardAccessor.Tests
             ConstFunctionList.Instance.IsSupportScanCbb = false;
             ConstFunctionList.Instance.IsSupportScanP615 = false;
             ConstFunctionList.Instance.IsSupportHighBitDepth = false;
+            ConstFunctionList.Instance.IsSupportNew22bit = false;
             ON_OFF_State.Instance.IsXbitEN = false;
             ConstValue.IsFirstSendBigTable = true;
             ConstValue.TempCalibrationData = null;

@@ -2,10 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ChipCommon.Enums;
+using ChipCommon.Interfaces;
 using Common.ImageQuality.CommonData;
 using Common.Params;
 using Common.Public.Enums;
 using Newtonsoft.Json;
+using Nova.PDLayer.Plugins.ChipCommon;
 using PDLayer.Bin;
 using ProtocalLibComomon;
 using SI.ControllerMode;
@@ -62,6 +64,10 @@ namespace ScanBoardAccessor.Tests
             Assert.Equal(new byte[] { 0xF0 }, Device.Read(0x20001E6, 1));
             Assert.Equal(new byte[] { 0x01 }, Device.Read(0x10000C6, 1));
             Assert.Equal(new[] { TransferState.FreqBefore }, Chip.States);
+
+            ConstFunctionList.Instance.IsSupportNew22bit = true;
+            Card.ChipListImageQuality.Add("{\"ModeName\":\"Other\",\"ModelCommonParam\":{\"GrayCoefficient\":2}}");
+            Assert.Equal(PackageResult.Success, v3.SendScanBord());
         }
 
         [Fact]
@@ -193,6 +199,12 @@ namespace ScanBoardAccessor.Tests
             Assert.Equal(new byte[1], Device.Read(0x2000139, 1));
             Assert.Equal(new byte[] { 0, 0, 0, 1, 0, 0, 1, 0, 1, 1, 0, 0 }, Device.Read(0x1B000000, 12));
             Assert.Equal(new[] { TransferState.FreqBefore, TransferState.FreqBefore }, Chip.States);
+
+            ConstFunctionList.Instance.IsSupportHighBitDepth = true;
+            int count = Device.Writes.Count;
+            Assert.Equal(PackageResult.Success, v3.SendFrequencyData());
+            Assert.Equal(new byte[][] { new byte[] { 0xFF }, new byte[] { 0x00 } }, Device.Writes.Skip(count).Where(w => w.Address == 0x2000102).Select(w => w.Data));
+            Assert.Single(Device.Writes.Skip(count), w => w.Address == 0x33500000);
         }
 
         [Fact]
@@ -227,6 +239,31 @@ namespace ScanBoardAccessor.Tests
             Assert.Equal(new byte[] { 4, 0xAA }, Device.Read(0xE000000, 2));
             Assert.Equal(ImageBytes(0x10, 0x10), Device.Read(0x2000010, 0x10));
             Assert.DoesNotContain(Device.Writes, w => w.Address == 0x1000012);
+
+            Card.ChipList[0] = new ChipWithoutCbb();
+            Card.Scanboard02Info.SendDataDisplay = new byte[] { 4, 5, 6 };
+            Assert.Equal(PackageResult.Success, v3.SendScanBordSmartParam(true));
+            Assert.Equal(new byte[] { 4, 5, 6 }, Device.Read(0x2000800, 3));
+        }
+
+        /// <summary>
+        /// A chip plug-in without the CBB interface
+        /// </summary>
+        private class ChipWithoutCbb : IChipCommon
+        {
+            public List<object> CodeChipList { get; } = new List<object>();
+
+            public int SelectIndex => 0;
+
+            public ChipPluginInfo ChipPlugin { get; } = new ChipPluginInfo();
+
+            public List<FrequencyDefault> FrequencyDefaults { get; } = new List<FrequencyDefault>();
+
+            public double VsFreqVersion => 0;
+
+            public void InitParam(TransferState state)
+            {
+            }
         }
 
         [Fact]
