@@ -87,7 +87,7 @@ namespace ScanBoardAccessor
             float brightness = (float)((uint)((brightPercent) * 1023 / 100d));
 
             return SendPackage(
-                this.GetPackage(new byte[] { (byte)((uint)brightness & 0xff), (byte)(((uint)brightness >> 8) & 0xff) }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.AllPassAdjPara, -1), true, null, false, 2000);
+                this.GetPackage(new byte[] { (byte)((uint)brightness & 0xff), (byte)(((uint)brightness >> 8) & 0xff) }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.AllPassAdjPara, offsetConst), true, null, false, 2000);
         }
 
         public PackageResult SendGamma(double gamma, bool inCabinet)
@@ -114,37 +114,37 @@ namespace ScanBoardAccessor
         public PackageResult SendSmartColorEn(byte[] data, uint tag)
         {
             return SendPackage(
-                this.GetPackage(data, tag, -1), true, null, false, 20);
+                this.GetPackage(data, tag, offsetConst), true, null, false, 20);
         }
 
         public PackageResult SendTestFrame(byte testValue)
         {
             return SendPackage(
-                this.GetPackage(new byte[] { testValue }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.DbType, -1), true, null, false, 2000);
+                this.GetPackage(new byte[] { testValue }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.DbType, offsetConst), true, null, false, 2000);
         }
 
         public PackageResult SendSmartDrawPoint(byte[] data)
         {
             return SendPackage(
-               this.GetPackage(data, (uint)GlobalDefine.ClrAdjRegisterTagAddr.EngineerScreenOverview, -1), true, null, false, 2000);
+               this.GetPackage(data, (uint)GlobalDefine.ClrAdjRegisterTagAddr.EngineerScreenOverview, offsetConst), true, null, false, 2000);
         }
 
         public PackageResult SendTestFrame(byte testValue, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
             return SendPackage(
-                this.GetPackage(new byte[] { testValue }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.DbType, -1), false, listEquip, isBroad, 2000);
+                this.GetPackage(new byte[] { testValue }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.DbType, offsetConst), false, listEquip, isBroad, 2000);
         }
 
         public PackageResult SendNomalTestFrame()
         {
             return SendPackage(
-                this.GetPackage(new byte[] { 0 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.DbType, -1), true, null, false, 2000);
+                this.GetPackage(new byte[] { 0 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.DbType, offsetConst), true, null, false, 2000);
         }
 
         public PackageResult SendNomalTestFrame(List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
             return SendPackage(
-                this.GetPackage(new byte[] { 0 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.DbType, -1), false, listEquip, isBroad, 2000);
+                this.GetPackage(new byte[] { 0 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.DbType, offsetConst), false, listEquip, isBroad, 2000);
         }
 
         public PackageResult SendBlackTestFrame(bool isBlack)
@@ -152,12 +152,12 @@ namespace ScanBoardAccessor
             if (isBlack)
             {
                 return SendPackage(
-                this.GetPackage(new byte[] { 0x01 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.Priority, -1), true, null, false, 2000);
+                this.GetPackage(new byte[] { 0x01 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.Priority, offsetConst), true, null, false, 2000);
             }
             else
             {
                 return SendPackage(
-                this.GetPackage(new byte[] { 0x00 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.Priority, -1), true, null, false, 2000);
+                this.GetPackage(new byte[] { 0x00 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.Priority, offsetConst), true, null, false, 2000);
             }
         }
 
@@ -166,12 +166,12 @@ namespace ScanBoardAccessor
             if (isLock)
             {
                 return SendPackage(
-                this.GetPackage(new byte[] { 0x01 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.FaultDetectionSwitch, -1), true, null, false, 2000);
+                this.GetPackage(new byte[] { 0x01 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.FaultDetectionSwitch, offsetConst), true, null, false, 2000);
             }
             else
             {
                 return SendPackage(
-                this.GetPackage(new byte[] { 0x00 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.FaultDetectionSwitch, -1), true, null, false, 2000);
+                this.GetPackage(new byte[] { 0x00 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.FaultDetectionSwitch, offsetConst), true, null, false, 2000);
             }
         }
 
@@ -262,11 +262,11 @@ namespace ScanBoardAccessor
             SetFreq1(chip, chip2, isPublicD, listEquip, isBroad);
             SetFreq2(chip, isPublicD, listEquip, isBroad);
 
-            SendPackage(this.GetPackage(canShowData, (uint)GlobalDefine.ClrAdjRegisterTagAddr.ScanBoardMask, 0), isPublicD, listEquip, isBroad, 30000);
-            SendPackage(this.GetPackage(calculationData, (uint)GlobalDefine.ScanBoardRegisterTable.CalculateRunLines, 0), isPublicD, listEquip, isBroad, 30000);
+            SendPackage(this.GetPackage(canShowData, (uint)GlobalDefine.ClrAdjRegisterTagAddr.ScanBoardMask, withoffsetConst), isPublicD, listEquip, isBroad, 30000);
+            SendPackage(this.GetPackage(calculationData, (uint)GlobalDefine.ScanBoardRegisterTable.CalculateRunLines, withoffsetConst), isPublicD, listEquip, isBroad, 30000);
             // The timeout of 20000 and after-timeout of 100 give the board time to load its
             // correction data before the next command.
-            SendPackage(this.GetPackage(new byte[] { 0 }, (uint)GlobalDefine.ScanBoardRegisterTable.ReadAutoCorrectData, -1, 0, 20000, 100), isPublicD, listEquip, isBroad, 30000);
+            SendPackage(this.GetPackage(new byte[] { 0 }, (uint)GlobalDefine.ScanBoardRegisterTable.ReadAutoCorrectData, offsetConst, 0, 20000, 100), isPublicD, listEquip, isBroad, 30000);
 
             SendLowGrayCorrect(isPublicD, listEquip, isBroad);
             SendLowGrayCorrect(isPublicD, listEquip, isBroad);
@@ -292,9 +292,9 @@ namespace ScanBoardAccessor
                 // Only the first entry of the decompressed record is sent as C1 data. It sits
                 // between switching the algorithm on and the execute command, and that order must
                 // be kept.
-                SendPackage(this.GetPackage(new byte[] { calInfo.ThermaCalEn, calInfo.ThermaCalBlendPara }, (uint)GlobalDefine.ScanBoardRegisterTable.TempCalAlgSwitch, -1, 3), isPublicD, listEquip, isBroad, 30000);
-                SendPackage(this.GetPackage(record.Values.ElementAt(0), (uint)GlobalDefine.ScanBoardRegisterTable.TempCalValC1, 0, 300), isPublicD, listEquip, isBroad, 30000);
-                SendPackage(this.GetPackage(new byte[] { 0x01 }, (uint)GlobalDefine.ScanBoardRegisterTable.ExecuteTempCalValue, -1, 3), isPublicD, listEquip, isBroad, 30000);
+                SendPackage(this.GetPackage(new byte[] { calInfo.ThermaCalEn, calInfo.ThermaCalBlendPara }, (uint)GlobalDefine.ScanBoardRegisterTable.TempCalAlgSwitch, offsetConst, 3), isPublicD, listEquip, isBroad, 30000);
+                SendPackage(this.GetPackage(record.Values.ElementAt(0), (uint)GlobalDefine.ScanBoardRegisterTable.TempCalValC1, withoffsetConst, 300), isPublicD, listEquip, isBroad, 30000);
+                SendPackage(this.GetPackage(new byte[] { 0x01 }, (uint)GlobalDefine.ScanBoardRegisterTable.ExecuteTempCalValue, offsetConst, 3), isPublicD, listEquip, isBroad, 30000);
             }
             #endregion
             #region 芯片检测点
@@ -312,7 +312,7 @@ namespace ScanBoardAccessor
             if (isNCP)
             {
                 Set22BBitStatus(true, null, false);
-                SendPackage(this.GetPackage(new byte[] { 0xff, 0xff, 0xff, 0xff }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.ClrAdjParamToSpiFlash, -1, 0, 10000, 1000), isPublicD, listEquip, isBroad, 30000);
+                SendPackage(this.GetPackage(new byte[] { 0xff, 0xff, 0xff, 0xff }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.ClrAdjParamToSpiFlash, offsetConst, 0, 10000, 1000), isPublicD, listEquip, isBroad, 30000);
             }
 
             // This pairs with the reset at the start: 0x20 is sent first and 0 at the end, under
@@ -338,7 +338,7 @@ namespace ScanBoardAccessor
                 isSaveFile = false;
                 BinOperate opration = new BinOperate();
                 byte[] transferData = opration.GetTlvBinPage(tlvBinPackage);
-                result = dataAccessor.SendBinData(GetPackage(transferData, 0, 0), isPublicD, listEquip, isBroad);
+                result = dataAccessor.SendBinData(GetPackage(transferData, 0, withoffsetConst), isPublicD, listEquip, isBroad);
                 UpdateState();
 
                 // Only the standard gamma is pushed to the controller. A custom gamma table is
@@ -389,7 +389,7 @@ namespace ScanBoardAccessor
                     SendPackage(GetPackage(new byte[] { 0X12 }, (int)ScanBoardRegisterTable.IndependIC, 0X25), isPublicD, listEquip, false, 3000);
                     // The same low and high halves go to all three colours.
                     Set18BitGammaTable(new Tuple<byte[], byte[], byte[], byte[], byte[], byte[]>(item1, item1, item1, item2, item2, item2), listEquip, false);
-                    SendPackage(GetPackage(new byte[] { 0X00, 0X03 }, (int)ScanBoardRegisterTable.CurrentConfigWriteRegister, -1), isPublicD, listEquip, isBroad);
+                    SendPackage(GetPackage(new byte[] { 0X00, 0X03 }, (int)ScanBoardRegisterTable.CurrentConfigWriteRegister, offsetConst), isPublicD, listEquip, isBroad);
                 }
                 else
                 {
@@ -407,7 +407,7 @@ namespace ScanBoardAccessor
             {
                 // Byte 2 is the 22-bit flag, byte 4 the high-valid flag and byte 5 the X-bit gray
                 // depth. The other bytes are fixed.
-                SendPackage(this.GetPackage(new byte[] { 0x6, 0X1, (byte)(info.Value.ImageQualityConfig.IsO22bit ? 0x1 : 0x0), 0, (byte)(card.ConstData.CapabilityParam.IsHighValid ? 1 : 0), (byte)card.ConstData.CapabilityParam.XbitGrayDepth }, (int)ScanBoardRegisterTable.XBitFlag, -1), isPublicD, listEquip, isBroad);
+                SendPackage(this.GetPackage(new byte[] { 0x6, 0X1, (byte)(info.Value.ImageQualityConfig.IsO22bit ? 0x1 : 0x0), 0, (byte)(card.ConstData.CapabilityParam.IsHighValid ? 1 : 0), (byte)card.ConstData.CapabilityParam.XbitGrayDepth }, (int)ScanBoardRegisterTable.XBitFlag, offsetConst), isPublicD, listEquip, isBroad);
             }
         }
 
@@ -421,7 +421,7 @@ namespace ScanBoardAccessor
             {
                 TagAddr = 0X13,
                 Length = 6,
-                Offset = -1,
+                Offset = offsetConst,
                 SleepTime = 0,
                 AfterTimeout = 0,
                 Timeout = 0
@@ -433,12 +433,12 @@ namespace ScanBoardAccessor
             {
                 var data = pkg.Data;
                 data[2] = (byte)(isOpen ? 0x1 : 0x0);
-                SendPackage(GetPackage(data, (int)ScanBoardRegisterTable.XBitFlag, -1), true, equipments, isBroadCast, 2000);
-                return SendPackage(GetPackage(new byte[] { 0X00, 0X03 }, (int)ScanBoardRegisterTable.CurrentConfigWriteRegister, -1, 0, 50), true, equipments, isBroadCast, 3000);
+                SendPackage(GetPackage(data, (int)ScanBoardRegisterTable.XBitFlag, offsetConst), true, equipments, isBroadCast, 2000);
+                return SendPackage(GetPackage(new byte[] { 0X00, 0X03 }, (int)ScanBoardRegisterTable.CurrentConfigWriteRegister, offsetConst, 0, 50), true, equipments, isBroadCast, 3000);
             }
             else
             {
-                SendPackage(GetPackage(new byte[] { 0X00, 0X03 }, (int)ScanBoardRegisterTable.CurrentConfigWriteRegister, -1, 0, 50), true, equipments, isBroadCast, 3000);
+                SendPackage(GetPackage(new byte[] { 0X00, 0X03 }, (int)ScanBoardRegisterTable.CurrentConfigWriteRegister, offsetConst, 0, 50), true, equipments, isBroadCast, 3000);
                 return PackageResult.ParameterException;
             }
         }
@@ -475,12 +475,12 @@ namespace ScanBoardAccessor
                 b18[index * 4 + 2] = gammaTable.Item6[index * 2];
                 b18[index * 4 + 3] = gammaTable.Item6[index * 2 + 1];
             }
-            SendPackage(GetPackage(r18, (int)ScanBoardRegisterTable.VarietyFreqAllpassL, 0, 50), true, equipments, isBroadCast, 3000);
-            SendPackage(GetPackage(g18, (int)ScanBoardRegisterTable.VarietyFreqAllpassH, 0, 50), true, equipments, isBroadCast, 3000);
-            SendPackage(GetPackage(b18, (int)ScanBoardRegisterTable.VarietyFreqAllpass, 0, 50), true, equipments, isBroadCast, 3000);
+            SendPackage(GetPackage(r18, (int)ScanBoardRegisterTable.VarietyFreqAllpassL, withoffsetConst, 50), true, equipments, isBroadCast, 3000);
+            SendPackage(GetPackage(g18, (int)ScanBoardRegisterTable.VarietyFreqAllpassH, withoffsetConst, 50), true, equipments, isBroadCast, 3000);
+            SendPackage(GetPackage(b18, (int)ScanBoardRegisterTable.VarietyFreqAllpass, withoffsetConst, 50), true, equipments, isBroadCast, 3000);
             // The 00 03 write to CurrentConfigWriteRegister applies the three tables just sent. It
             // must come after them.
-            return SendPackage(GetPackage(new byte[] { 0x00, 0x03 }, (int)ScanBoardRegisterTable.CurrentConfigWriteRegister, -1, 0, 50, 100), true, equipments, isBroadCast, 3000);
+            return SendPackage(GetPackage(new byte[] { 0x00, 0x03 }, (int)ScanBoardRegisterTable.CurrentConfigWriteRegister, offsetConst, 0, 50, 100), true, equipments, isBroadCast, 3000);
         }
 
         public Tuple<bool, byte[]> ReadScanBoardCapabilityParamData(AbstractEquipment equipment)
@@ -489,7 +489,7 @@ namespace ScanBoardAccessor
             {
                 TagAddr = 0X0A0,
                 Length = 512,
-                Offset = 0,
+                Offset = withoffsetConst,
                 SleepTime = 0,
                 AfterTimeout = 0,
                 Timeout = 0
@@ -623,7 +623,7 @@ namespace ScanBoardAccessor
                 isSaveFile = false;
                 BinOperate opration = new BinOperate();
                 byte[] transferData = opration.GetTlvBinPage(tlvBinPackage);
-                result = dataAccessor.SendBinData(GetPackage(transferData, 0, 0), isPublicD, listEquip, isBroad);
+                result = dataAccessor.SendBinData(GetPackage(transferData, 0, withoffsetConst), isPublicD, listEquip, isBroad);
                 UpdateState();
                 return result;
             }
@@ -674,7 +674,7 @@ namespace ScanBoardAccessor
                 BinOperate opration = new BinOperate();
                 byte[] transferData = opration.GetTlvBinPage(tlvBinPackage);
 
-                result = dataAccessor.SendBinData(GetPackage(transferData, 0, 0), isPublicD, listEquip, isBroad);
+                result = dataAccessor.SendBinData(GetPackage(transferData, 0, withoffsetConst), isPublicD, listEquip, isBroad);
 
                 if (!Nova.DMLayer.Object.CommonConstValue.Instance.ReceiverCardInstance.VarData.DisplayParam.Gamma.IsCustomGamma)
                 {
@@ -700,7 +700,7 @@ namespace ScanBoardAccessor
             var utfData = CovertOperate.UTFData(CovertOperate.ConvertSpacetoData(card.NcpSpace));
 
             var bLightness = CovertOperate.GetBrightnessInfo(CovertOperate.ConvertSpacetoData(card.NcpSpace)); ;
-            SendPackage(this.GetPackage(r, (uint)GlobalDefine.ScanBoardRegisterTable.SmartCabinetModuleInfo, 0), isPublicD, listEquip, isBroad, 30000);
+            SendPackage(this.GetPackage(r, (uint)GlobalDefine.ScanBoardRegisterTable.SmartCabinetModuleInfo, withoffsetConst), isPublicD, listEquip, isBroad, 30000);
             SendPackage(this.GetPackage(commonData, (uint)GlobalDefine.ScanBoardRegisterTable.SmartCabinetModuleInfo, 0x1ff), isPublicD, listEquip, isBroad, 30000);
             SendPackage(this.GetPackage(utfData, (uint)GlobalDefine.ScanBoardRegisterTable.SmartCabinetModuleInfo, 0x1CA), isPublicD, listEquip, isBroad, 30000);
             SendPackage(this.GetPackage(bLightness, (uint)GlobalDefine.ScanBoardRegisterTable.SmartCabinetModuleInfo, 0x1CC), isPublicD, listEquip, isBroad, 30000);
@@ -726,9 +726,9 @@ namespace ScanBoardAccessor
         {
             // Tag 18 takes the per-colour brightness data. The fixed bytes sent to brightnnessgain
             // follow it.
-            SendPackage(this.GetPackage(ReceiverCardOperate.Instance.RGBBrightnessData(card), 18, -1), isPublicD, listEquip, isBroad, 30000);
-            SendPackage(this.GetPackage(new byte[] { 0x00, 0xFF, 0x0f, 0x00, 0x07 }, (uint)ScanBoardRegisterTable.brightnnessgain, -1), isPublicD, listEquip, isBroad, 30000);
-            SendPackage(this.GetPackage(new byte[] { 0x00 }, (uint)GlobalDefine.ScanBoardRegisterTable.ClearReadData, -1), isPublicD, listEquip, isBroad, 30000);
+            SendPackage(this.GetPackage(ReceiverCardOperate.Instance.RGBBrightnessData(card), 18, offsetConst), isPublicD, listEquip, isBroad, 30000);
+            SendPackage(this.GetPackage(new byte[] { 0x00, 0xFF, 0x0f, 0x00, 0x07 }, (uint)ScanBoardRegisterTable.brightnnessgain, offsetConst), isPublicD, listEquip, isBroad, 30000);
+            SendPackage(this.GetPackage(new byte[] { 0x00 }, (uint)GlobalDefine.ScanBoardRegisterTable.ClearReadData, offsetConst), isPublicD, listEquip, isBroad, 30000);
             SendMonitor(isPublicD, listEquip, isBroad);
         }
         private void SetFreq1(IChipCommon chip2, ICommunication2 chip, bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
@@ -737,7 +737,7 @@ namespace ScanBoardAccessor
             // register packages.
             if (chip2 != null && chip2.ChipPlugin.IsSupportFrequency)
             {
-                        SendPackage(this.GetPackage(new byte[] { (byte)0x03 }, (int)ScanBoardRegisterTable.AllInOne7FFF, -1, timeout: 1000), isPublicD, listEquip, isBroad, 30000);
+                        SendPackage(this.GetPackage(new byte[] { (byte)0x03 }, (int)ScanBoardRegisterTable.AllInOne7FFF, offsetConst, timeout: 1000), isPublicD, listEquip, isBroad, 30000);
             }
             if (chip != null)
             {
@@ -777,8 +777,8 @@ namespace ScanBoardAccessor
                 // board time to process each step.
                 if (chip2.VsFreqVersion == 3.0 || chip2.ChipPlugin.VsFreqVersion == FreVerionEnum.VsFreqVersion3)
                 {
-                    SendPackage(this.GetPackage(new byte[] { 0X01 }, (int)ScanBoardRegisterTable.AllInOne7FFF, -1, timeout: 8000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
-                    SendPackage(this.GetPackage(new byte[] { 0X00 }, (int)ScanBoardRegisterTable.AllInOne7FFF, -1, timeout: 5000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
+                    SendPackage(this.GetPackage(new byte[] { 0X01 }, (int)ScanBoardRegisterTable.AllInOne7FFF, offsetConst, timeout: 8000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
+                    SendPackage(this.GetPackage(new byte[] { 0X00 }, (int)ScanBoardRegisterTable.AllInOne7FFF, offsetConst, timeout: 5000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
                 }
             }
         }
@@ -786,46 +786,46 @@ namespace ScanBoardAccessor
         private PackageResult SendZeroBright(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
             // new byte[2] is brightness 0, low byte first.
-            return SendPackage(GetPackage(new byte[2], (int)GlobalDefine.ClrAdjRegisterTagAddr.AllPassAdjPara, -1), isPublicD, listEquip, isBroad, 30000);
+            return SendPackage(GetPackage(new byte[2], (int)GlobalDefine.ClrAdjRegisterTagAddr.AllPassAdjPara, offsetConst), isPublicD, listEquip, isBroad, 30000);
         }
         private PackageResult SendRealBright(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
             // The percent is scaled to 0–1023 and truncated, and the result is stored back on the
             // card. For example, 50% gives 511.5, which becomes 511 and is sent as FF 01.
             card.VarData.DisplayParam.Brightness = (float)((uint)((card.VarData.DisplayParam.BrightPercent) * 1023 / 100d));
-            return SendPackage(GetPackage(new byte[] { (byte)((uint)card.VarData.DisplayParam.Brightness & 0xff), (byte)(((uint)card.VarData.DisplayParam.Brightness >> 8) & 0xff) }, (int)GlobalDefine.ClrAdjRegisterTagAddr.AllPassAdjPara, -1), isPublicD, listEquip, isBroad, 30000);
+            return SendPackage(GetPackage(new byte[] { (byte)((uint)card.VarData.DisplayParam.Brightness & 0xff), (byte)(((uint)card.VarData.DisplayParam.Brightness >> 8) & 0xff) }, (int)GlobalDefine.ClrAdjRegisterTagAddr.AllPassAdjPara, offsetConst), isPublicD, listEquip, isBroad, 30000);
         }
         private PackageResult SendHDR(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
-            return SendPackage(GetPackage(new byte[1], (int)ScanBoardRegisterTable.SelectTHCC, -1, timeout: 1000), isPublicD, listEquip, isBroad, 30000);
+            return SendPackage(GetPackage(new byte[1], (int)ScanBoardRegisterTable.SelectTHCC, offsetConst, timeout: 1000), isPublicD, listEquip, isBroad, 30000);
         }
         private PackageResult SendGrayscale(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
-            return SendPackage(GetPackage(new byte[1], (int)ScanBoardRegisterTable.SendGrayScale, -1, 0, 0, 0), isPublicD, listEquip, isBroad, 30000);
+            return SendPackage(GetPackage(new byte[1], (int)ScanBoardRegisterTable.SendGrayScale, offsetConst, 0, 0, 0), isPublicD, listEquip, isBroad, 30000);
         }
         private PackageResult SendBit(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
-            return SendPackage(GetPackage(new byte[] { 0b10000000, 0x00 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.ChipRegisterReset, -1), isPublicD, listEquip, isBroad, 30000);
+            return SendPackage(GetPackage(new byte[] { 0b10000000, 0x00 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.ChipRegisterReset, offsetConst), isPublicD, listEquip, isBroad, 30000);
         }
         private PackageResult SendAtuoReadCoex(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
-            return SendPackage(GetPackage(new byte[1], (int)ScanBoardRegisterTable.ReadCoordinate, -1, 0, 0, 0), isPublicD, listEquip, isBroad, 30000);
+            return SendPackage(GetPackage(new byte[1], (int)ScanBoardRegisterTable.ReadCoordinate, offsetConst, 0, 0, 0), isPublicD, listEquip, isBroad, 30000);
         }
         private PackageResult SendFlash(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
-            return SendPackage(GetPackage(Helper.GetAppend16Data(ReceiverCardOperate.Instance.GetLightPlankFlashDataFourth(card)), (int)ScanBoardRegisterTable.SendATAP, 0, 0), isPublicD, listEquip, isBroad, 30000);
+            return SendPackage(GetPackage(Helper.GetAppend16Data(ReceiverCardOperate.Instance.GetLightPlankFlashDataFourth(card)), (int)ScanBoardRegisterTable.SendATAP, withoffsetConst, 0), isPublicD, listEquip, isBroad, 30000);
         }
         private PackageResult SendA0Param(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
-            return SendPackage(GetPackage(GetAddress200Data(card), 0xA0, 0), isPublicD, listEquip, isBroad, 30000);
+            return SendPackage(GetPackage(GetAddress200Data(card), 0xA0, withoffsetConst), isPublicD, listEquip, isBroad, 30000);
         }
         private PackageResult SendDclkRam(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
-            return SendPackage(GetPackage(ReceiverCardOperate.Instance.GetDclkRam(card), (uint)GlobalDefine.ClrAdjRegisterTagAddr.FineGainAdjPara, 0), isPublicD, listEquip, isBroad, 30000);
+            return SendPackage(GetPackage(ReceiverCardOperate.Instance.GetDclkRam(card), (uint)GlobalDefine.ClrAdjRegisterTagAddr.FineGainAdjPara, withoffsetConst), isPublicD, listEquip, isBroad, 30000);
         }
         private PackageResult SendLatchRAM(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
-            return SendPackage(GetPackage(ReceiverCardOperate.Instance.GetLatchRAM(card), (int)ScanBoardRegisterTable.LatchAdress, 0), isPublicD, listEquip, isBroad, 30000);
+            return SendPackage(GetPackage(ReceiverCardOperate.Instance.GetLatchRAM(card), (int)ScanBoardRegisterTable.LatchAdress, withoffsetConst), isPublicD, listEquip, isBroad, 30000);
         }
         private PackageResult SendGclkRAM(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
@@ -845,18 +845,18 @@ namespace ScanBoardAccessor
                 // gives 1794, which is not.
                 if (card.DetectPointConfig.IsOpenDetectPoint && card.DetectPointConfig.RegisterData != null && card.DetectPointConfig.RegisterData.Length > 0 && !((card.ConstData.CapabilityParam.RefNumPerVs * 6) > 1790))
                 {
-                    SendPackage(GetPackage(ReceiverCardOperate.Instance.GetICData(card), (int)ScanBoardRegisterTable.DetectionAddress, 0), isPublicD, listEquip, isBroad);
+                    SendPackage(GetPackage(ReceiverCardOperate.Instance.GetICData(card), (int)ScanBoardRegisterTable.DetectionAddress, withoffsetConst), isPublicD, listEquip, isBroad);
                     return SendPackage(GetPackage(card.DetectPointConfig.RegisterData, (int)ScanBoardRegisterTable.DetectionFlag, 0x6fe), isPublicD, listEquip, isBroad);
                 }
                 else
                 {
-                    return SendPackage(GetPackage(ReceiverCardOperate.Instance.GetICData(card), (int)ScanBoardRegisterTable.DetectionAddress, 0), isPublicD, listEquip, isBroad);
+                    return SendPackage(GetPackage(ReceiverCardOperate.Instance.GetICData(card), (int)ScanBoardRegisterTable.DetectionAddress, withoffsetConst), isPublicD, listEquip, isBroad);
                 }
 
             }
             else
             {
-                return SendPackage(GetPackage(ReceiverCardOperate.Instance.GetICData(card), (int)ScanBoardRegisterTable.DetectionAddress, 0), isPublicD, listEquip, isBroad);
+                return SendPackage(GetPackage(ReceiverCardOperate.Instance.GetICData(card), (int)ScanBoardRegisterTable.DetectionAddress, withoffsetConst), isPublicD, listEquip, isBroad);
 
             }
         }
@@ -869,11 +869,11 @@ namespace ScanBoardAccessor
                 {
                     // A true IndicatorLightSwitch is sent as 0x00 and false as 0x01.
                     byte temp_data = card.ConstData.CabinetConstructionInfo.PropertySet.FunctionFlagPropertySet.IndicatorLightSwitch ? (byte)0x00 : (byte)0x01;
-                    SendPackage(this.GetPackage(new byte[] { temp_data }, (uint)GlobalDefine.ScanBoardRegisterTable.TestFrameIndicatorSwitch, -1, 0), isPublicD, listEquip, isBroad);
+                    SendPackage(this.GetPackage(new byte[] { temp_data }, (uint)GlobalDefine.ScanBoardRegisterTable.TestFrameIndicatorSwitch, offsetConst, 0), isPublicD, listEquip, isBroad);
                     // Bits 0–1 hold PictureStatus and bits 2 and up hold NoDviPictureStatus, both
                     // taken from the enum values.
                     temp_data = (byte)(card.ConstData.CabinetConstructionInfo.PropertySet.FunctionFlagPropertySet.PictureStatus.GetHashCode() + (card.ConstData.CabinetConstructionInfo.PropertySet.FunctionFlagPropertySet.NoDviPictureStatus.GetHashCode() << 2));
-                    SendPackage(this.GetPackage(new byte[] { temp_data }, (uint)GlobalDefine.ScanBoardRegisterTable.NoSignAPLSwitch, -1, 0), isPublicD, listEquip, isBroad);
+                    SendPackage(this.GetPackage(new byte[] { temp_data }, (uint)GlobalDefine.ScanBoardRegisterTable.NoSignAPLSwitch, offsetConst, 0), isPublicD, listEquip, isBroad);
                     // StopFan is sent as its integer part followed by FloatHelper's byte for the
                     // fraction, at 0xA0 offset 0x49F.
                     SendPackage(this.GetPackage(new byte[] { (byte)card.ConstData.CabinetConstructionInfo.PropertySet.FunctionFlagPropertySet.StopFan, FloatHelper.DecimalToByte(card.ConstData.CabinetConstructionInfo.PropertySet.FunctionFlagPropertySet.StopFan) }, 0xa0, 0x49f, 0), isPublicD, listEquip, isBroad);
@@ -895,15 +895,15 @@ namespace ScanBoardAccessor
                         r2[3] = (byte)(card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.G >> 8);
                         r2[4] = (byte)card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.B;
                         r2[5] = (byte)(card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.B >> 8);
-                        SendPackage(GetPackage(r2, (int)ScanBoardRegisterTable.LEDCorrectCtrl, -1), isPublicD, listEquip, isBroad);
+                        SendPackage(GetPackage(r2, (int)ScanBoardRegisterTable.LEDCorrectCtrl, offsetConst), isPublicD, listEquip, isBroad);
                     }
 
                     var r3 = card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.Enable ? (byte)0x01 : (byte)0x00;
 
-                    SendPackage(GetPackage(new byte[] { r3 }, 0xA4, -1), isPublicD, listEquip, isBroad);
+                    SendPackage(GetPackage(new byte[] { r3 }, 0xA4, offsetConst), isPublicD, listEquip, isBroad);
 
                     byte topCorrectByte = (byte)(card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.EdgeCorrectionSwitch ? 1 : 0);
-                    SendPackage(GetPackage(new byte[] { topCorrectByte }, (uint)ScanBoardRegisterTable.EtopCorrectSwitch, -1), isPublicD, listEquip, isBroad);
+                    SendPackage(GetPackage(new byte[] { topCorrectByte }, (uint)ScanBoardRegisterTable.EtopCorrectSwitch, offsetConst), isPublicD, listEquip, isBroad);
 
                     // Bit 0 is chroma, bit 1 brightness, bit 2 the gray coefficient (global
                     // state), bit 5 gray correct and bit 6 auto correction W. Bits 3–4 stay 0.
@@ -912,7 +912,7 @@ namespace ScanBoardAccessor
                          + ((ON_OFF_State.Instance.IsGrayCoefficientEN ? 1 : 0) << 2)
                          + ((card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.GrayCorrectEn ? 1 : 0) << 5)
                          + ((card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.AutoCorrectionWEn ? 1 : 0) << 6));
-                    SendPackage(GetPackage(new byte[] { r3 }, 0x35, -1), isPublicD, listEquip, isBroad);
+                    SendPackage(GetPackage(new byte[] { r3 }, 0x35, offsetConst), isPublicD, listEquip, isBroad);
 
 
                 }
@@ -925,14 +925,14 @@ namespace ScanBoardAccessor
             if (iCXbit == null)
                 return;
             byte grayDepth = (byte)card.ConstData.CapabilityParam.GrayDepth;
-            SendPackage(GetPackage(new byte[] { iCXbit.XbitWidth, iCXbit.XBitMode, iCXbit.XBitEn, iCXbit.XbitTwinkleOpti, iCXbit.XBitHighValidEn, grayDepth }, 0x13, -1, timeout: 1000), isPublicD, listEquip, isBroad);
+            SendPackage(GetPackage(new byte[] { iCXbit.XbitWidth, iCXbit.XBitMode, iCXbit.XBitEn, iCXbit.XbitTwinkleOpti, iCXbit.XBitHighValidEn, grayDepth }, 0x13, offsetConst, timeout: 1000), isPublicD, listEquip, isBroad);
         }
 
         public void SendRecalculate(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)//重新计算参数并下发
         {
             if (card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType == (byte)GlobalDefine.DriverChipType.ICN2038S || card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType == (byte)GlobalDefine.DriverChipType.ICND2038C)
             {
-                SendPackage(this.GetPackage(new byte[] { 0x00 }, (uint)GlobalDefine.ScanBoardRegisterTable.ConfigurationRefreshRateParameter, -1, timeout: 20000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
+                SendPackage(this.GetPackage(new byte[] { 0x00 }, (uint)GlobalDefine.ScanBoardRegisterTable.ConfigurationRefreshRateParameter, offsetConst, timeout: 20000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
                 // ICN2038S reads register group 52 and ICND2038C reads group 56. The list must
                 // hold that many groups.
                 bool write_TH_19shu_80Hz = (((byte)(card.ConstData.ChipRegisterGroups[52].Blue & 0xFF) > 0) ? 1 : 0) != 0;
@@ -944,17 +944,17 @@ namespace ScanBoardAccessor
 
                 if (write_TH_19shu_80Hz)
                 {
-                    SendPackage(GetPackage(new byte[] { 0x01, 0x00 }, (uint)ScanBoardRegisterTable.TH_19shu_80HzNomal, -1, sleepTime: 100), isPublicD, listEquip, isBroad, 30000);
+                    SendPackage(GetPackage(new byte[] { 0x01, 0x00 }, (uint)ScanBoardRegisterTable.TH_19shu_80HzNomal, offsetConst, sleepTime: 100), isPublicD, listEquip, isBroad, 30000);
                 }
                 else
                 {
-                    SendPackage(GetPackage(new byte[] { 0x00, 0x00 }, (uint)ScanBoardRegisterTable.TH_19shu_80HzNomal, -1, sleepTime: 100), isPublicD, listEquip, isBroad, 30000);
+                    SendPackage(GetPackage(new byte[] { 0x00, 0x00 }, (uint)ScanBoardRegisterTable.TH_19shu_80HzNomal, offsetConst, sleepTime: 100), isPublicD, listEquip, isBroad, 30000);
                 }
 
             }
             else
             {
-                SendPackage(this.GetPackage(new byte[] { 0x00 }, (uint)GlobalDefine.ScanBoardRegisterTable.ConfigurationRefreshRateParameter, -1, timeout: 20000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
+                SendPackage(this.GetPackage(new byte[] { 0x00 }, (uint)GlobalDefine.ScanBoardRegisterTable.ConfigurationRefreshRateParameter, offsetConst, timeout: 20000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
             }
 
             SendLowGrayCorrect(isPublicD, listEquip, isBroad);
@@ -976,17 +976,17 @@ namespace ScanBoardAccessor
 
                 if (card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType == (byte)GlobalDefine.DriverChipType.ICND2038C)
                 {
-                    SendPackage(this.GetPackage(new byte[] { 0x01, 0x00 }, (int)ScanBoardRegisterTable.TH_19shu_80HzNomal, -1, timeout: 2000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
+                    SendPackage(this.GetPackage(new byte[] { 0x01, 0x00 }, (int)ScanBoardRegisterTable.TH_19shu_80HzNomal, offsetConst, timeout: 2000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
                 }
                 else
                 {
                     if (r)
                     {
-                        SendPackage(this.GetPackage(new byte[] { 0x01, 0x00 }, (int)ScanBoardRegisterTable.TH_19shu_80HzNomal, -1, timeout: 2000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
+                        SendPackage(this.GetPackage(new byte[] { 0x01, 0x00 }, (int)ScanBoardRegisterTable.TH_19shu_80HzNomal, offsetConst, timeout: 2000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
                     }
                     else
                     {
-                        SendPackage(this.GetPackage(new byte[2], (int)ScanBoardRegisterTable.TH_19shu_80HzNomal, -1, timeout: 2000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
+                        SendPackage(this.GetPackage(new byte[2], (int)ScanBoardRegisterTable.TH_19shu_80HzNomal, offsetConst, timeout: 2000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
                     }
                 }
             }
@@ -1025,20 +1025,20 @@ namespace ScanBoardAccessor
                 }
 
                 //绿色
-                SendPackage(this.GetPackage(gammaData.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable2vGreen: GlobalDefine.ClrAdjRegisterTagAddr.GammaTableGreen), 0, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
-                SendPackage(this.GetPackage(gammaData.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable2vBlue: GlobalDefine.ClrAdjRegisterTagAddr.GammaTableBlue), 0, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
-                SendPackage(this.GetPackage(gammaData.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable2vRed: GlobalDefine.ClrAdjRegisterTagAddr.GammaTableRed), 0, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(gammaData.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable2vGreen: GlobalDefine.ClrAdjRegisterTagAddr.GammaTableGreen), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(gammaData.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable2vBlue: GlobalDefine.ClrAdjRegisterTagAddr.GammaTableBlue), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(gammaData.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable2vRed: GlobalDefine.ClrAdjRegisterTagAddr.GammaTableRed), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
 
-                SendPackage(this.GetPackage(item2.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable3vGreen: GlobalDefine.ScanBoardRegisterTable.GammaTableGreen), 0, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
-                SendPackage(this.GetPackage(item2.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable3vBlue: GlobalDefine.ScanBoardRegisterTable.GammaTableBlue), 0, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
-                SendPackage(this.GetPackage(item2.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable3vRed: GlobalDefine.ScanBoardRegisterTable.GammaTableRed), 0, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(item2.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable3vGreen: GlobalDefine.ScanBoardRegisterTable.GammaTableGreen), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(item2.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable3vBlue: GlobalDefine.ScanBoardRegisterTable.GammaTableBlue), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(item2.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable3vRed: GlobalDefine.ScanBoardRegisterTable.GammaTableRed), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
 
-                SendPackage(this.GetPackage(item3.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable5vGreen: GlobalDefine.ScanBoardRegisterTable.GammaTableGreenHigh), 0, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
-                SendPackage(this.GetPackage(item3.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable5vBlue: GlobalDefine.ScanBoardRegisterTable.GammaTableBlueHigh), 0, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
-                SendPackage(this.GetPackage(item3.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable5vRed: GlobalDefine.ScanBoardRegisterTable.GammaTableRedHigh), 0, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(item3.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable5vGreen: GlobalDefine.ScanBoardRegisterTable.GammaTableGreenHigh), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(item3.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable5vBlue: GlobalDefine.ScanBoardRegisterTable.GammaTableBlueHigh), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(item3.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable5vRed: GlobalDefine.ScanBoardRegisterTable.GammaTableRedHigh), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
 
                 // The 00 03 write applies all nine tables and must follow them.
-                SendPackage(this.GetPackage(new byte[] { 0x00, 0x03 }, (int)ScanBoardRegisterTable.CurrentConfigWriteRegister, -1, 0, 3000, 100), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(new byte[] { 0x00, 0x03 }, (int)ScanBoardRegisterTable.CurrentConfigWriteRegister, offsetConst, 0, 3000, 100), isPublicD, listEquip, isBroad, clientTimeout);
 
                 // In broadcast mode there is a 2 s pause so the devices can finish writing before
                 // Freq_Gamma.
@@ -1051,7 +1051,7 @@ namespace ScanBoardAccessor
                 freq[0] = (byte)(gamma * 10);
                 if ((gamma * 10 - (byte)(gamma * 10)) >= 0.5)
                     freq[0] |= 0x40;
-                return SendPackage(this.GetPackage(freq, (uint)GlobalDefine.ScanBoardRegisterTable.Freq_Gamma, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                return SendPackage(this.GetPackage(freq, (uint)GlobalDefine.ScanBoardRegisterTable.Freq_Gamma, withoffsetConst), isPublicD, listEquip, isBroad, clientTimeout);
             }
             catch
             {
@@ -1257,7 +1257,7 @@ namespace ScanBoardAccessor
                 timeout = 2000;
 
 
-            return this.SendPackage(GetPackage(data, (uint)GlobalDefine.ClrAdjRegisterTagAddr.ClrAdjParamToSpiFlash, -1, 1000, timeout, 1000), isPublicD, listEquip, isBroad, 30000);
+            return this.SendPackage(GetPackage(data, (uint)GlobalDefine.ClrAdjRegisterTagAddr.ClrAdjParamToSpiFlash, offsetConst, 1000, timeout, 1000), isPublicD, listEquip, isBroad, 30000);
         }
 
         public void SendFixVlaue(float data)
@@ -1279,13 +1279,13 @@ namespace ScanBoardAccessor
                 data[4 * index + 3] = (byte)(gammaValue[index] >> 24);
             }
 
-            SendPackage(GetPackage(data, (uint)GlobalDefine.ClrAdjRegisterTagAddr.GammaTableGreen, 0));
+            SendPackage(GetPackage(data, (uint)GlobalDefine.ClrAdjRegisterTagAddr.GammaTableGreen, withoffsetConst));
 
-            SendPackage(GetPackage(data, (uint)GlobalDefine.ClrAdjRegisterTagAddr.GammaTableBlue, 0));
+            SendPackage(GetPackage(data, (uint)GlobalDefine.ClrAdjRegisterTagAddr.GammaTableBlue, withoffsetConst));
 
-            SendPackage(GetPackage(data, (uint)GlobalDefine.ClrAdjRegisterTagAddr.GammaTableRed, 0));
+            SendPackage(GetPackage(data, (uint)GlobalDefine.ClrAdjRegisterTagAddr.GammaTableRed, withoffsetConst));
 
-            return SendPackage(GetPackage(new byte[] { 0x00, 0x03 }, (int)ScanBoardRegisterTable.CurrentConfigWriteRegister, -1, 0, 3000, 100));
+            return SendPackage(GetPackage(new byte[] { 0x00, 0x03 }, (int)ScanBoardRegisterTable.CurrentConfigWriteRegister, offsetConst, 0, 3000, 100));
         }
 
         public PackageResult SendChipRegisterData(byte[] data, uint offset)
