@@ -1584,7 +1584,7 @@ namespace ScanBoardAccessor
         /// <param name="isBroad">广播</param>
         void Send1bAdressData(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
-            SendPackage(GetPackage(ScanBoardOperate.Instance.GetRegGoups(card), 0x1B000000, 50, 0, 0, 0), isPublicD, listEquip, isBroad);
+            SendPackage(GetPackage(ScanBoardOperate.Instance.GetRegGroups(card), 0x1B000000, 50, 0, 0, 0), isPublicD, listEquip, isBroad);
         }
 
         /// <summary>
@@ -1814,7 +1814,7 @@ namespace ScanBoardAccessor
                     {
                         // In the plain path, one table is shared by R, G and B. The card's three
                         // GammaInfo slots all point to the same object.
-                        GammaInfo dataInfo = GammaOperate.GettGammaTable(card, gammaValue, default(SourceBitDepth), ON_OFF_State.Instance.IsXbitEN, card.VarData.DisplayParam.GammaLumRatio);
+                        GammaInfo dataInfo = GammaOperate.GetGammaTable(card, gammaValue, default(SourceBitDepth), ON_OFF_State.Instance.IsXbitEN, card.VarData.DisplayParam.GammaLumRatio);
                         if (card?.VarData?.DisplayParam?.Gamma != null)
                         {
                             card.VarData.DisplayParam.Gamma.RGammaInfo = dataInfo;
@@ -2186,7 +2186,7 @@ namespace ScanBoardAccessor
             // The NCP space is serialised once and split into several register groups, sent in
             // fixed order.
             var data = CovertOperate.ConvertSpacetoData(card.NcpSpace);
-            var datas1 = CovertOperate.GetCabnietData(data);
+            var datas1 = CovertOperate.GetCabinetData(data);
             var datas2 = CovertOperate.CommonData(data);
             var datas3 = CovertOperate.UTFData(data);
             var datas4 = CovertOperate.GetBrightnessInfo(data);
@@ -2995,7 +2995,7 @@ namespace ScanBoardAccessor
             List<ulong> idList = new List<ulong>();
             SelectedEquipmentManager.Instance.SelectedEquipmentList.ForEach(c => idList.Add(c.Id));
             // The controller's reply is ignored, and the result is always Success.
-            var ret = Nova.SampleFrameWork.Common.NormalSingleton<ControlBase>.Instance.SendURLData(Nova.SampleFrameWork.Common.NormalSingleton<ControlBase>.Instance.GetGamamJsonStr(idList, gamma, gammatype), Nova.SampleFrameWork.Common.NormalSingleton<ControlBase>.Instance.GetGamamUrl());
+            var ret = Nova.SampleFrameWork.Common.NormalSingleton<ControlBase>.Instance.SendURLData(Nova.SampleFrameWork.Common.NormalSingleton<ControlBase>.Instance.GetGammaJsonStr(idList, gamma, gammatype), Nova.SampleFrameWork.Common.NormalSingleton<ControlBase>.Instance.GetGammaUrl());
             return PackageResult.Success;
         }
 

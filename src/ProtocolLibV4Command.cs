@@ -221,7 +221,7 @@ namespace ScanBoardAccessor
             if (prop != null && ((prop.SupportCbb && ConstFunctionList.Instance.IsSupportScanCbb) || (prop.SupportP615 && ConstFunctionList.Instance.IsSupportScanP615)))
                 SendPackage(this.GetPackage(new byte[] { 0x20 }, (int)GlobalDefine.ScanBoardRegisterTable.ScanBoardReset, 50), isPublicD, listEquip, isBroad, 30000);
 
-            byte[] canShowData = Helper.GetAppend16Data(ReceiverCardOperate.Instance.GetIrCabinetGroupDataOutputOnfo(card.ConstData.CabinetConstructionInfo));
+            byte[] canShowData = Helper.GetAppend16Data(ReceiverCardOperate.Instance.GetIrCabinetGroupDataOutputInfo(card.ConstData.CabinetConstructionInfo));
             byte[] calculationData = RunLineDataCalculateOperate.Instance.CalculateRunLines(card.ConstData.CabinetConstructionInfo);
 
             // Brightness is zeroed before the parameter writes, and SendRealBright near the end
@@ -275,7 +275,7 @@ namespace ScanBoardAccessor
 
             SendGrayscale(isPublicD, listEquip, isBroad);
             SendBit(isPublicD, listEquip, isBroad);
-            SendAtuoReadCoex(isPublicD, listEquip, isBroad);
+            SendAutoReadCoex(isPublicD, listEquip, isBroad);
             SendFlash(isPublicD, listEquip, isBroad);
 
             #region//Version180327
@@ -603,7 +603,7 @@ namespace ScanBoardAccessor
             SendLowGrayCorrect();
             SendGrayscale(isPublicD, listEquip, isBroad);
             SendBit(isPublicD, listEquip, isBroad);
-            SendAtuoReadCoex(isPublicD, listEquip, isBroad);
+            SendAutoReadCoex(isPublicD, listEquip, isBroad);
             SetStep3();
             if (!isNCP)
             {
@@ -695,7 +695,7 @@ namespace ScanBoardAccessor
         {
             CovertOperate.UpdateCardSoft(card);
 
-            var r = CovertOperate.GetCabnietData(CovertOperate.ConvertSpacetoData(card.NcpSpace));
+            var r = CovertOperate.GetCabinetData(CovertOperate.ConvertSpacetoData(card.NcpSpace));
             var commonData = CovertOperate.CommonData(CovertOperate.ConvertSpacetoData(card.NcpSpace));
             var utfData = CovertOperate.UTFData(CovertOperate.ConvertSpacetoData(card.NcpSpace));
 
@@ -807,7 +807,7 @@ namespace ScanBoardAccessor
         {
             return SendPackage(GetPackage(new byte[] { 0b10000000, 0x00 }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.ChipRegisterReset, offsetConst), isPublicD, listEquip, isBroad, 30000);
         }
-        private PackageResult SendAtuoReadCoex(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
+        private PackageResult SendAutoReadCoex(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
             return SendPackage(GetPackage(new byte[1], (int)ScanBoardRegisterTable.ReadCoordinate, offsetConst, 0, 0, 0), isPublicD, listEquip, isBroad, 30000);
         }
@@ -1001,8 +1001,8 @@ namespace ScanBoardAccessor
                 // byte agree.
                 gamma = Math.Round(gamma, 2);
                 GammaInfo gammaData = new GammaInfo();
-                GammaInfo item2 = GammaOperate.GettGammaTable(card, gamma, SourceBitDepth.eBitDepth9, isXBit: isXBit);
-                GammaInfo item3 = GammaOperate.GettGammaTable(card, gamma, SourceBitDepth.eBitDepth10, isXBit: isXBit);
+                GammaInfo item2 = GammaOperate.GetGammaTable(card, gamma, SourceBitDepth.eBitDepth9, isXBit: isXBit);
+                GammaInfo item3 = GammaOperate.GetGammaTable(card, gamma, SourceBitDepth.eBitDepth10, isXBit: isXBit);
                 if (card.VarData.DisplayParam.Gamma.IsCustomGamma
                     && card.VarData.DisplayParam.Gamma.RGammaInfo != null
                     && card.VarData.DisplayParam.Gamma.RGammaInfo.GammaTable != null && card.VarData.DisplayParam.Gamma.RGammaInfo.GammaTable.Length > 0)
@@ -1016,7 +1016,7 @@ namespace ScanBoardAccessor
                     }
                 }
                 else
-                    gammaData = GammaOperate.GettGammaTable(card, gamma, SourceBitDepth.eBitDepth16A, isXBit: isXBit);
+                    gammaData = GammaOperate.GetGammaTable(card, gamma, SourceBitDepth.eBitDepth16A, isXBit: isXBit);
 
                 // If any of the three tables is missing, nothing is sent.
                 if (gammaData == null || item2 == null || item3 == null)
@@ -1081,7 +1081,7 @@ namespace ScanBoardAccessor
             List<ulong> idList = new List<ulong>();
             SelectedEquipmentManager.Instance.SelectedEquipmentList.ForEach(c => idList.Add(c.Id));
             // The controller's result is not returned. This method always reports Normal.
-            PackageResult result = Nova.SampleFrameWork.Common.NormalSingleton<ControllerLib.ControlBase>.Instance.SendURLData(Nova.SampleFrameWork.Common.NormalSingleton<ControllerLib.ControlBase>.Instance.GetGamamJsonStr(idList, gamma, gammatype), Nova.SampleFrameWork.Common.NormalSingleton<ControllerLib.ControlBase>.Instance.GetGamamUrl());
+            PackageResult result = Nova.SampleFrameWork.Common.NormalSingleton<ControllerLib.ControlBase>.Instance.SendURLData(Nova.SampleFrameWork.Common.NormalSingleton<ControllerLib.ControlBase>.Instance.GetGammaJsonStr(idList, gamma, gammatype), Nova.SampleFrameWork.Common.NormalSingleton<ControllerLib.ControlBase>.Instance.GetGammaUrl());
             return PackageResult.Normal;
         }
 

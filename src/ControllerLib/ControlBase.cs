@@ -15,7 +15,7 @@ namespace ControllerLib
         /// <summary>
         /// Gamma的JSON
         /// </summary>
-        public string GetGamamJsonStr(List<ulong> ids, float gamma, int type)
+        public string GetGammaJsonStr(List<ulong> ids, float gamma, int type)
         {
             return JsonConvert.SerializeObject(new { receiverCardIds = ids, gamma = gamma, type = type });
         }
@@ -23,7 +23,7 @@ namespace ControllerLib
         /// <summary>
         /// Gamma的地址，来自第一个选中设备；无选中设备时返回null
         /// </summary>
-        public string GetGamamUrl()
+        public string GetGammaUrl()
         {
             List<AbstractEquipment> list = SelectedEquipmentManager.Instance.SelectedEquipmentList;
             string ip = list == null || list.Count == 0 ? null : list[0].IpAddress;

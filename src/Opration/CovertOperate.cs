@@ -52,7 +52,7 @@ namespace ScanBoardAccessor.Opration
         /// <summary>
         /// 箱体信息（0到0x1C9）
         /// </summary>
-        public static byte[] GetCabnietData(byte[] data)
+        public static byte[] GetCabinetData(byte[] data)
         {
             return Slice(data, 0, UTFOffset);
         }

@@ -33,7 +33,7 @@ namespace ScanBoardAccessor.Opration
         /// <summary>
         /// 按Gamma值计算Gamma表：点数由源位深决定；16A为8bit源、表宽多2位（与自定义表×4同一刻度）
         /// </summary>
-        public static GammaInfo GettGammaTable(ReceiverCard card, double gamma, SourceBitDepth bitDepth, bool isXBit = false, float lumRatio = 1f)
+        public static GammaInfo GetGammaTable(ReceiverCard card, double gamma, SourceBitDepth bitDepth, bool isXBit = false, float lumRatio = 1f)
         {
             int count = bitDepth == SourceBitDepth.eBitDepth9 ? 512 : (bitDepth == SourceBitDepth.eBitDepth10 ? 1024 : Points8Bit);
             int width = (isXBit ? XBitTableWidth : TableWidth) + (bitDepth == SourceBitDepth.eBitDepth16A ? 2 : 0);

@@ -40,7 +40,7 @@ namespace ScanBoardAccessor.Opration
         /// <summary>
         /// 异形箱体的数据组输出掩码：有模组的数据组g置第g位
         /// </summary>
-        public byte[] GetIrCabinetGroupDataOutputOnfo(CabinetConstructionInfo info)
+        public byte[] GetIrCabinetGroupDataOutputInfo(CabinetConstructionInfo info)
         {
             List<int> used = GetDataGroups(info);
             byte[] mask = new byte[used.Count == 0 ? 0 : used.Max() / 8 + 1];
@@ -116,7 +116,7 @@ namespace ScanBoardAccessor.Opration
         /// </summary>
         public byte[] GetICData(ReceiverCard card)
         {
-            return ScanBoardOperate.Instance.GetRegGoups(card);
+            return ScanBoardOperate.Instance.GetRegGroups(card);
         }
 
         /// <summary>

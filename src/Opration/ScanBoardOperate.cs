@@ -102,7 +102,7 @@ namespace ScanBoardAccessor.Opration
         /// <summary>
         /// 芯片寄存器组：每组红、绿、蓝各16位，低位在前
         /// </summary>
-        public byte[] GetRegGoups(ReceiverCard card)
+        public byte[] GetRegGroups(ReceiverCard card)
         {
             List<byte> data = new List<byte>();
             foreach (ChipRegisterGroup group in card.ConstData.ChipRegisterGroups)
