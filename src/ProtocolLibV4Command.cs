@@ -84,7 +84,7 @@ namespace ScanBoardAccessor
             SetCardBrightness(brightPercent);
 
             // This uses the same 0–1023 scale as SendRealBright. 100% gives 1023, sent as FF 03.
-            float brightness = (float)((uint)((brightPercent) * 1023 / 100d));
+            float brightness = (uint)((brightPercent) * 1023 / 100d);
 
             return SendPackage(
                 this.GetPackage(new byte[] { (byte)((uint)brightness & 0xff), (byte)(((uint)brightness >> 8) & 0xff) }, (uint)GlobalDefine.ClrAdjRegisterTagAddr.AllPassAdjPara, offsetConst), true, null, false, 2000);
@@ -107,7 +107,7 @@ namespace ScanBoardAccessor
             }
             else
             {
-                return (PackageResult)5;
+                return PackageResult.UnsupportInCabinetSetGammaZero;
             }
         }
 
@@ -336,8 +336,7 @@ namespace ScanBoardAccessor
             if (isSaveFile)
             {
                 isSaveFile = false;
-                BinOperate opration = new BinOperate();
-                byte[] transferData = opration.GetTlvBinPage(tlvBinPackage);
+                byte[] transferData = new BinOperate().GetTlvBinPage(tlvBinPackage);
                 result = dataAccessor.SendBinData(GetPackage(transferData, 0, withoffsetConst), isPublicD, listEquip, isBroad);
                 UpdateState();
 
@@ -368,23 +367,23 @@ namespace ScanBoardAccessor
             if (info.Value == null)
                 return;
 
-            var ex = GammaOperate.Get22BitGammaTable(card.ConstData.CapabilityParam.IsHighValid, card.ConstData.CapabilityParam.MaxGamma, (int)card.ConstData.CapabilityParam.GrayDepth, card.VarData.DisplayParam.GammaLumRatio);
+            var table22Bit = GammaOperate.Get22BitGammaTable(card.ConstData.CapabilityParam.IsHighValid, card.ConstData.CapabilityParam.MaxGamma, (int)card.ConstData.CapabilityParam.GrayDepth, card.VarData.DisplayParam.GammaLumRatio);
             if (info.Value?.ImageQualityConfig?.IsO22bit == true)
             {
-                if (ex != null && ex.Length > 0)
+                if (table22Bit != null && table22Bit.Length > 0)
                 {
 
                     // Each 32-bit table entry is split into its low 16 bits (item1) and high 16
                     // bits (item2), least significant byte first. For example, 0x00012345 gives
                     // item1 bytes 45 23 and item2 bytes 01 00.
-                    var item1 = new byte[ex.Length * 2];
-                    var item2 = new byte[ex.Length * 2];
-                    for (int index = 0; index < ex.Length; index++)
+                    var item1 = new byte[table22Bit.Length * 2];
+                    var item2 = new byte[table22Bit.Length * 2];
+                    for (int index = 0; index < table22Bit.Length; index++)
                     {
-                        item1[index * 2] = (byte)ex[index];
-                        item1[index * 2 + 1] = (byte)(ex[index] >> 8);
-                        item2[index * 2] = (byte)(ex[index] >> 16);
-                        item2[index * 2 + 1] = (byte)(ex[index] >> 24);
+                        item1[index * 2] = (byte)table22Bit[index];
+                        item1[index * 2 + 1] = (byte)(table22Bit[index] >> 8);
+                        item2[index * 2] = (byte)(table22Bit[index] >> 16);
+                        item2[index * 2 + 1] = (byte)(table22Bit[index] >> 24);
                     }
                     SendPackage(GetPackage(new byte[] { 0X12 }, (int)ScanBoardRegisterTable.IndependIC, 0X25), isPublicD, listEquip, false, 3000);
                     // The same low and high halves go to all three colours.
@@ -419,7 +418,7 @@ namespace ScanBoardAccessor
         {
             var pcvXbit = new PackageRequestV4()
             {
-                TagAddr = 0X13,
+                TagAddr = ScanBoardRegisterTable.XBitFlag,
                 Length = 6,
                 Offset = offsetConst,
                 SleepTime = 0,
@@ -485,7 +484,7 @@ namespace ScanBoardAccessor
 
         public Tuple<bool, byte[]> ReadScanBoardCapabilityParamData(AbstractEquipment equipment)
         {
-            var pcvXbit = new PackageRequestV4()
+            var pcvCapability = new PackageRequestV4()
             {
                 TagAddr = 0X0A0,
                 Length = 512,
@@ -494,10 +493,10 @@ namespace ScanBoardAccessor
                 AfterTimeout = 0,
                 Timeout = 0
             };
-            var pkg = SendScanBoardParameters.Instance.Accessor.ReadData(pcvXbit, false, equipment, 30000);
+            var pkg = SendScanBoardParameters.Instance.Accessor.ReadData(pcvCapability, false, equipment, 30000);
             // A reply counts only when it is Normal and exactly 512 bytes long. Anything else
             // returns (false, null).
-            if (pkg.State == PackageResult.Normal && pkg.Data?.Length == pcvXbit.Length)
+            if (pkg.State == PackageResult.Normal && pkg.Data?.Length == pcvCapability.Length)
             {
                 return new Tuple<bool, byte[]>(true, pkg.Data);
             }
@@ -621,8 +620,7 @@ namespace ScanBoardAccessor
             if (isSaveFile)
             {
                 isSaveFile = false;
-                BinOperate opration = new BinOperate();
-                byte[] transferData = opration.GetTlvBinPage(tlvBinPackage);
+                byte[] transferData = new BinOperate().GetTlvBinPage(tlvBinPackage);
                 result = dataAccessor.SendBinData(GetPackage(transferData, 0, withoffsetConst), isPublicD, listEquip, isBroad);
                 UpdateState();
                 return result;
@@ -671,8 +669,7 @@ namespace ScanBoardAccessor
             {
                 isSaveFile = false;
 
-                BinOperate opration = new BinOperate();
-                byte[] transferData = opration.GetTlvBinPage(tlvBinPackage);
+                byte[] transferData = new BinOperate().GetTlvBinPage(tlvBinPackage);
 
                 result = dataAccessor.SendBinData(GetPackage(transferData, 0, withoffsetConst), isPublicD, listEquip, isBroad);
 
@@ -695,12 +692,12 @@ namespace ScanBoardAccessor
         {
             CovertOperate.UpdateCardSoft(card);
 
-            var r = CovertOperate.GetCabinetData(CovertOperate.ConvertSpacetoData(card.NcpSpace));
+            var cabinetData = CovertOperate.GetCabinetData(CovertOperate.ConvertSpacetoData(card.NcpSpace));
             var commonData = CovertOperate.CommonData(CovertOperate.ConvertSpacetoData(card.NcpSpace));
             var utfData = CovertOperate.UTFData(CovertOperate.ConvertSpacetoData(card.NcpSpace));
 
-            var bLightness = CovertOperate.GetBrightnessInfo(CovertOperate.ConvertSpacetoData(card.NcpSpace)); ;
-            SendPackage(this.GetPackage(r, (uint)GlobalDefine.ScanBoardRegisterTable.SmartCabinetModuleInfo, withoffsetConst), isPublicD, listEquip, isBroad, 30000);
+            var bLightness = CovertOperate.GetBrightnessInfo(CovertOperate.ConvertSpacetoData(card.NcpSpace));
+            SendPackage(this.GetPackage(cabinetData, (uint)GlobalDefine.ScanBoardRegisterTable.SmartCabinetModuleInfo, withoffsetConst), isPublicD, listEquip, isBroad, 30000);
             SendPackage(this.GetPackage(commonData, (uint)GlobalDefine.ScanBoardRegisterTable.SmartCabinetModuleInfo, 0x1ff), isPublicD, listEquip, isBroad, 30000);
             SendPackage(this.GetPackage(utfData, (uint)GlobalDefine.ScanBoardRegisterTable.SmartCabinetModuleInfo, 0x1CA), isPublicD, listEquip, isBroad, 30000);
             SendPackage(this.GetPackage(bLightness, (uint)GlobalDefine.ScanBoardRegisterTable.SmartCabinetModuleInfo, 0x1CC), isPublicD, listEquip, isBroad, 30000);
@@ -737,7 +734,7 @@ namespace ScanBoardAccessor
             // register packages.
             if (chip2 != null && chip2.ChipPlugin.IsSupportFrequency)
             {
-                        SendPackage(this.GetPackage(new byte[] { (byte)0x03 }, (int)ScanBoardRegisterTable.AllInOne7FFF, offsetConst, timeout: 1000), isPublicD, listEquip, isBroad, 30000);
+                        SendPackage(this.GetPackage(new byte[] { 0x03 }, (int)ScanBoardRegisterTable.AllInOne7FFF, offsetConst, timeout: 1000), isPublicD, listEquip, isBroad, 30000);
             }
             if (chip != null)
             {
@@ -792,7 +789,7 @@ namespace ScanBoardAccessor
         {
             // The percent is scaled to 0–1023 and truncated, and the result is stored back on the
             // card. For example, 50% gives 511.5, which becomes 511 and is sent as FF 01.
-            card.VarData.DisplayParam.Brightness = (float)((uint)((card.VarData.DisplayParam.BrightPercent) * 1023 / 100d));
+            card.VarData.DisplayParam.Brightness = (uint)((card.VarData.DisplayParam.BrightPercent) * 1023 / 100d);
             return SendPackage(GetPackage(new byte[] { (byte)((uint)card.VarData.DisplayParam.Brightness & 0xff), (byte)(((uint)card.VarData.DisplayParam.Brightness >> 8) & 0xff) }, (int)GlobalDefine.ClrAdjRegisterTagAddr.AllPassAdjPara, offsetConst), isPublicD, listEquip, isBroad, 30000);
         }
         private PackageResult SendHDR(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
@@ -888,31 +885,31 @@ namespace ScanBoardAccessor
                     {
                         // Each threshold is 16 bits, low byte first, in R, G, B order. It is
                         // written only when the threshold is enabled.
-                        var r2 = new byte[6];
-                        r2[0] = (byte)card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.R;
-                        r2[1] = (byte)(card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.R >> 8);
-                        r2[2] = (byte)card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.G;
-                        r2[3] = (byte)(card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.G >> 8);
-                        r2[4] = (byte)card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.B;
-                        r2[5] = (byte)(card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.B >> 8);
-                        SendPackage(GetPackage(r2, (int)ScanBoardRegisterTable.LEDCorrectCtrl, offsetConst), isPublicD, listEquip, isBroad);
+                        var thresholdData = new byte[6];
+                        thresholdData[0] = (byte)card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.R;
+                        thresholdData[1] = (byte)(card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.R >> 8);
+                        thresholdData[2] = (byte)card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.G;
+                        thresholdData[3] = (byte)(card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.G >> 8);
+                        thresholdData[4] = (byte)card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.B;
+                        thresholdData[5] = (byte)(card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.B >> 8);
+                        SendPackage(GetPackage(thresholdData, (int)ScanBoardRegisterTable.LEDCorrectCtrl, offsetConst), isPublicD, listEquip, isBroad);
                     }
 
-                    var r3 = card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.Enable ? (byte)0x01 : (byte)0x00;
+                    var correctSwitch = card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.CorrectionThreshold.Enable ? (byte)0x01 : (byte)0x00;
 
-                    SendPackage(GetPackage(new byte[] { r3 }, 0xA4, offsetConst), isPublicD, listEquip, isBroad);
+                    SendPackage(GetPackage(new byte[] { correctSwitch }, 0xA4, offsetConst), isPublicD, listEquip, isBroad);
 
                     byte topCorrectByte = (byte)(card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.EdgeCorrectionSwitch ? 1 : 0);
                     SendPackage(GetPackage(new byte[] { topCorrectByte }, (uint)ScanBoardRegisterTable.EtopCorrectSwitch, offsetConst), isPublicD, listEquip, isBroad);
 
                     // Bit 0 is chroma, bit 1 brightness, bit 2 the gray coefficient (global
                     // state), bit 5 gray correct and bit 6 auto correction W. Bits 3–4 stay 0.
-                    r3 = (byte)((card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.ChromaCorrectEn ? 1 : 0)
+                    correctSwitch = (byte)((card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.ChromaCorrectEn ? 1 : 0)
                          + (card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.BrightnessEn ? 2 : 0)
                          + ((ON_OFF_State.Instance.IsGrayCoefficientEN ? 1 : 0) << 2)
                          + ((card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.GrayCorrectEn ? 1 : 0) << 5)
                          + ((card.ConstData.CabinetConstructionInfo.PropertySet.FourthCorrectParameter.AutoCorrectionWEn ? 1 : 0) << 6));
-                    SendPackage(GetPackage(new byte[] { r3 }, 0x35, offsetConst), isPublicD, listEquip, isBroad);
+                    SendPackage(GetPackage(new byte[] { correctSwitch }, 0x35, offsetConst), isPublicD, listEquip, isBroad);
 
 
                 }
@@ -925,7 +922,7 @@ namespace ScanBoardAccessor
             if (iCXbit == null)
                 return;
             byte grayDepth = (byte)card.ConstData.CapabilityParam.GrayDepth;
-            SendPackage(GetPackage(new byte[] { iCXbit.XbitWidth, iCXbit.XBitMode, iCXbit.XBitEn, iCXbit.XbitTwinkleOpti, iCXbit.XBitHighValidEn, grayDepth }, 0x13, offsetConst, timeout: 1000), isPublicD, listEquip, isBroad);
+            SendPackage(GetPackage(new byte[] { iCXbit.XbitWidth, iCXbit.XBitMode, iCXbit.XBitEn, iCXbit.XbitTwinkleOpti, iCXbit.XBitHighValidEn, grayDepth }, ScanBoardRegisterTable.XBitFlag, offsetConst, timeout: 1000), isPublicD, listEquip, isBroad);
         }
 
         public void SendRecalculate(bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)//重新计算参数并下发
@@ -935,10 +932,10 @@ namespace ScanBoardAccessor
                 SendPackage(this.GetPackage(new byte[] { 0x00 }, (uint)GlobalDefine.ScanBoardRegisterTable.ConfigurationRefreshRateParameter, offsetConst, timeout: 20000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
                 // ICN2038S reads register group 52 and ICND2038C reads group 56. The list must
                 // hold that many groups.
-                bool write_TH_19shu_80Hz = (((byte)(card.ConstData.ChipRegisterGroups[52].Blue & 0xFF) > 0) ? 1 : 0) != 0;
+                bool write_TH_19shu_80Hz = (byte)(card.ConstData.ChipRegisterGroups[52].Blue & 0xFF) > 0;
                 if (card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType == (byte)GlobalDefine.DriverChipType.ICND2038C)
                 {
-                    write_TH_19shu_80Hz = (((byte)(card.ConstData.ChipRegisterGroups[56].Blue & 0xFF) > 0) ? 1 : 0) != 0;
+                    write_TH_19shu_80Hz = (byte)(card.ConstData.ChipRegisterGroups[56].Blue & 0xFF) > 0;
                 }
 
 
@@ -967,11 +964,11 @@ namespace ScanBoardAccessor
             // group 52, or group 56 for type 300.
             if (card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType == (byte)GlobalDefine.DriverChipType.ICN2038S || card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType == (byte)GlobalDefine.DriverChipType.ICND2038C || card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType == 300)
             {
-                bool r = (((byte)(card.ConstData.ChipRegisterGroups[52].Blue & 0xFF) > 0) ? 1 : 0) != 0;
+                bool isLowGrayOn = (byte)(card.ConstData.ChipRegisterGroups[52].Blue & 0xFF) > 0;
 
                 if (card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType == (byte)GlobalDefine.DriverChipType.ICND2038C || card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType == 300)
                 {
-                    r = (((byte)(card.ConstData.ChipRegisterGroups[56].Blue & 0xFF) > 0) ? 1 : 0) != 0;
+                    isLowGrayOn = (byte)(card.ConstData.ChipRegisterGroups[56].Blue & 0xFF) > 0;
                 }
 
                 if (card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType == (byte)GlobalDefine.DriverChipType.ICND2038C)
@@ -980,7 +977,7 @@ namespace ScanBoardAccessor
                 }
                 else
                 {
-                    if (r)
+                    if (isLowGrayOn)
                     {
                         SendPackage(this.GetPackage(new byte[] { 0x01, 0x00 }, (int)ScanBoardRegisterTable.TH_19shu_80HzNomal, offsetConst, timeout: 2000, afterTimeout: 100), isPublicD, listEquip, isBroad, 30000);
                     }
@@ -1001,8 +998,8 @@ namespace ScanBoardAccessor
                 // byte agree.
                 gamma = Math.Round(gamma, 2);
                 GammaInfo gammaData = new GammaInfo();
-                GammaInfo item2 = GammaOperate.GetGammaTable(card, gamma, SourceBitDepth.eBitDepth9, isXBit: isXBit);
-                GammaInfo item3 = GammaOperate.GetGammaTable(card, gamma, SourceBitDepth.eBitDepth10, isXBit: isXBit);
+                GammaInfo gamma9Bit = GammaOperate.GetGammaTable(card, gamma, SourceBitDepth.eBitDepth9, isXBit: isXBit);
+                GammaInfo gamma10Bit = GammaOperate.GetGammaTable(card, gamma, SourceBitDepth.eBitDepth10, isXBit: isXBit);
                 if (card.VarData.DisplayParam.Gamma.IsCustomGamma
                     && card.VarData.DisplayParam.Gamma.RGammaInfo != null
                     && card.VarData.DisplayParam.Gamma.RGammaInfo.GammaTable != null && card.VarData.DisplayParam.Gamma.RGammaInfo.GammaTable.Length > 0)
@@ -1019,7 +1016,7 @@ namespace ScanBoardAccessor
                     gammaData = GammaOperate.GetGammaTable(card, gamma, SourceBitDepth.eBitDepth16A, isXBit: isXBit);
 
                 // If any of the three tables is missing, nothing is sent.
-                if (gammaData == null || item2 == null || item3 == null)
+                if (gammaData == null || gamma9Bit == null || gamma10Bit == null)
                 {
                     return PackageResult.ParameterException;
                 }
@@ -1029,13 +1026,13 @@ namespace ScanBoardAccessor
                 SendPackage(this.GetPackage(gammaData.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable2vBlue: GlobalDefine.ClrAdjRegisterTagAddr.GammaTableBlue), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
                 SendPackage(this.GetPackage(gammaData.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable2vRed: GlobalDefine.ClrAdjRegisterTagAddr.GammaTableRed), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
 
-                SendPackage(this.GetPackage(item2.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable3vGreen: GlobalDefine.ScanBoardRegisterTable.GammaTableGreen), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
-                SendPackage(this.GetPackage(item2.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable3vBlue: GlobalDefine.ScanBoardRegisterTable.GammaTableBlue), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
-                SendPackage(this.GetPackage(item2.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable3vRed: GlobalDefine.ScanBoardRegisterTable.GammaTableRed), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(gamma9Bit.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable3vGreen: GlobalDefine.ScanBoardRegisterTable.GammaTableGreen), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(gamma9Bit.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable3vBlue: GlobalDefine.ScanBoardRegisterTable.GammaTableBlue), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(gamma9Bit.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable3vRed: GlobalDefine.ScanBoardRegisterTable.GammaTableRed), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
 
-                SendPackage(this.GetPackage(item3.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable5vGreen: GlobalDefine.ScanBoardRegisterTable.GammaTableGreenHigh), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
-                SendPackage(this.GetPackage(item3.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable5vBlue: GlobalDefine.ScanBoardRegisterTable.GammaTableBlueHigh), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
-                SendPackage(this.GetPackage(item3.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable5vRed: GlobalDefine.ScanBoardRegisterTable.GammaTableRedHigh), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(gamma10Bit.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable5vGreen: GlobalDefine.ScanBoardRegisterTable.GammaTableGreenHigh), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(gamma10Bit.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable5vBlue: GlobalDefine.ScanBoardRegisterTable.GammaTableBlueHigh), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
+                SendPackage(this.GetPackage(gamma10Bit.ToByte(), (uint)(isXBit?GlobalDefine.ScanBoardRegisterTable.GammaTable5vRed: GlobalDefine.ScanBoardRegisterTable.GammaTableRedHigh), withoffsetConst, 0, 0), isPublicD, listEquip, isBroad, clientTimeout);
 
                 // The 00 03 write applies all nine tables and must follow them.
                 SendPackage(this.GetPackage(new byte[] { 0x00, 0x03 }, (int)ScanBoardRegisterTable.CurrentConfigWriteRegister, offsetConst, 0, 3000, 100), isPublicD, listEquip, isBroad, clientTimeout);
@@ -1081,7 +1078,7 @@ namespace ScanBoardAccessor
             List<ulong> idList = new List<ulong>();
             SelectedEquipmentManager.Instance.SelectedEquipmentList.ForEach(c => idList.Add(c.Id));
             // The controller's result is not returned. This method always reports Normal.
-            PackageResult result = Nova.SampleFrameWork.Common.NormalSingleton<ControllerLib.ControlBase>.Instance.SendURLData(Nova.SampleFrameWork.Common.NormalSingleton<ControllerLib.ControlBase>.Instance.GetGammaJsonStr(idList, gamma, gammatype), Nova.SampleFrameWork.Common.NormalSingleton<ControllerLib.ControlBase>.Instance.GetGammaUrl());
+            Nova.SampleFrameWork.Common.NormalSingleton<ControllerLib.ControlBase>.Instance.SendURLData(Nova.SampleFrameWork.Common.NormalSingleton<ControllerLib.ControlBase>.Instance.GetGammaJsonStr(idList, gamma, gammatype), Nova.SampleFrameWork.Common.NormalSingleton<ControllerLib.ControlBase>.Instance.GetGammaUrl());
             return PackageResult.Normal;
         }
 
@@ -1310,10 +1307,10 @@ namespace ScanBoardAccessor
 
         private byte[] GetAddress200Data(ReceiverCard scanboard)
         {
-            var r = ReceiverCardOperate.Instance.Scanboard02Data(scanboard, iscabinetchl: false);
+            var data = ReceiverCardOperate.Instance.Scanboard02Data(scanboard, iscabinetchl: false);
 
             if (scanboard.ChipList == null || scanboard.ChipList.Count == 0)
-                return r;
+                return data;
 
 
 
@@ -1321,20 +1318,20 @@ namespace ScanBoardAccessor
             // chip that does not implement IReplace02Address leaves the data unchanged.
             if (scanboard.ChipList[0] is IReplace02Address)
             {
-                var t09Check = scanboard.ChipList[0] as IReplace02Address;
+                var replaceChip = scanboard.ChipList[0] as IReplace02Address;
 
                 if (scanboard.SelectChipModelIndex >= 0 && (scanboard.SelectChipModelIndex <= (scanboard.ChipList.Count - 1)))
                 {
-                    t09Check = scanboard.ChipList[scanboard.SelectChipModelIndex] as IReplace02Address;
+                    replaceChip = scanboard.ChipList[scanboard.SelectChipModelIndex] as IReplace02Address;
                 }
 
-                if (t09Check != null)
+                if (replaceChip != null)
                 {
-                    t09Check.IReplace02Address(ref r, false);
+                    replaceChip.IReplace02Address(ref data, false);
                 }
             }
 
-            return r;
+            return data;
         }
 
         public int GetSolidTime(ReceiverCard card)
