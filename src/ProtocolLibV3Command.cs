@@ -146,14 +146,14 @@ namespace ScanBoardAccessor
             // 4095, and values above 100 exceed 12 bits.
             float tempBright = (uint)(brightPercent * 4095 / 100d);
 
-            List<PackageRequestV3> packRequsetList = new List<PackageRequestV3>();
+            List<PackageRequestV3> packRequestList = new List<PackageRequestV3>();
             //亮度分2包处理
-            packRequsetList.Add(GetPackage(new byte[] { (byte)(((uint)tempBright >> 4) & 0xFF) }, 0x2000001, 0, 0, 0, 0));
-            packRequsetList.Add(GetPackage(new byte[] { (byte)(((uint)tempBright << 4) & 0xF0) }, 0x20001E6, 0, 0, 0, 0));
+            packRequestList.Add(GetPackage(new byte[] { (byte)(((uint)tempBright >> 4) & 0xFF) }, 0x2000001, 0, 0, 0, 0));
+            packRequestList.Add(GetPackage(new byte[] { (byte)(((uint)tempBright << 4) & 0xF0) }, 0x20001E6, 0, 0, 0, 0));
 
             // The brightness packets are always appended to binPackAge, even when isSendData is
             // true. That way a batch that calls this with isSendData false still carries them.
-            binPackAge.AddRange(packRequsetList);
+            binPackAge.AddRange(packRequestList);
 
             //默认保存发送的亮度值
             SetCardBrightness(brightPercent);
@@ -166,7 +166,7 @@ namespace ScanBoardAccessor
                 }
                 // With isSendData true, the two packets go out together as one bin package,
                 // separately from any batch in progress.
-                return SendScanBoardParameters.Instance.Accessor.SendBinData(packRequsetList.ToBinPackage(), true);
+                return SendScanBoardParameters.Instance.Accessor.SendBinData(packRequestList.ToBinPackage(), true);
             }
             else
                 return PackageResult.Success;
@@ -271,7 +271,7 @@ namespace ScanBoardAccessor
         {
             // The register takes the frequency divided by 8, rounded to the nearest integer. For
             // example, 3840 gives 480.
-            int hexClk = (int)Math.Round((double)(frequency / 8.0f), 0);
+            int hexClk = (int)Math.Round(frequency / 8.0f, 0);
             byte[] num = BitConverter.GetBytes(hexClk);
             // Only the low three bytes are sent, least significant first, as BitConverter orders
             // them on little-endian hardware. For 480, the bytes are 0xE0, 0x01, 0x00. Values of 8
@@ -481,10 +481,10 @@ namespace ScanBoardAccessor
                     num = value.Item2.GrayNumber;
                 }
                 Dictionary<GammaSource, List<Dictionary<bool, int[]>>> gt = GammaCommon.Instance.GetGammaTable(lowGrayCalculation, num);
-                List<PackageRequestV3> prkgs = FormateVonversion(gt);
-                if (prkgs != null)
+                List<PackageRequestV3> gammaPackages = FormateVonversion(gt);
+                if (gammaPackages != null)
                 {
-                    foreach (var item in prkgs)
+                    foreach (var item in gammaPackages)
                     {
                         SendPackage(item);
                     }
@@ -493,8 +493,8 @@ namespace ScanBoardAccessor
 
             SetFlashPackage(isPublicD, listEquip, isBroad);
             SetNcpSpace(isPublicD, listEquip, isBroad);
-            SetSetp1(chip, chip2, isPublicD, listEquip, isBroad);
-            SetSetpBPDataGroupExtend(bpChip, isPublicD, listEquip, isBroad);
+            SetStep1(chip, chip2, isPublicD, listEquip, isBroad);
+            SetStepBPDataGroupExtend(bpChip, isPublicD, listEquip, isBroad);
             // The decode and IC special packages are always queued as public sends, whatever the
             // caller passed.
             SetDecodeParam(chip, true, null, false);
@@ -505,7 +505,7 @@ namespace ScanBoardAccessor
             ReceiverCardOperate.Instance.GetRealPhysicalGroup(out List<byte> rgb, card.ConstData.CabinetConstructionInfo);
             SendPackage(GetPackage(rgb.ToArray(), 0x24000000), isPublicD, listEquip, isBroad); // 物理组数
 
-            SetSetp2(chip, isPublicD, listEquip, isBroad);
+            SetStep2(chip, isPublicD, listEquip, isBroad);
             SendPackage(GetPackage(new byte[1] { 0x00 }, 0x2000101), isPublicD, listEquip, isBroad);
 
             // Big-table data is queued only on the first send, on an explicit request, or when the
@@ -528,9 +528,9 @@ namespace ScanBoardAccessor
             byte thermaCalEn = card.TempCalibrationInfo.ThermaCalEn;
             //根据V值重置TC开关
             if (card?.ConstData?.CabinetConstructionInfo?.PropertySet?.FourthCorrectParameter?.LowGrayCorrectEn == true)
-                thermaCalEn = (byte)(((byte)2) | thermaCalEn);
+                thermaCalEn = (byte)(2 | thermaCalEn);
             else
-                thermaCalEn = (byte)(~((byte)2) & thermaCalEn);
+                thermaCalEn = (byte)(~2 & thermaCalEn);
             if ((card.TempCalibrationInfo != null) && card.TempCalibrationInfo.Data != null && card.TempCalibrationInfo.Data.Length > 0 && !string.IsNullOrEmpty(card.TempCalibrationInfo.FileName))
             {
                 TemperatureCalibrationInfo _tempCalibration = card.TempCalibrationInfo;
@@ -551,7 +551,7 @@ namespace ScanBoardAccessor
                     // of them would leave the table cleared or unverified.
                     if (Common.Params.ConstValue.IsFirstSendBigTable || (Common.Params.ConstValue.IsSendBigTable || !flag)) //不点击发送点表则不发送点表
                     {
-                        SendPackage(GetPackage(new byte[1] { (byte)0x05 }, 0x1000075, 100), isPublicD, listEquip, isBroad);//清空TC表
+                        SendPackage(GetPackage(new byte[1] { 0x05 }, 0x1000075, 100), isPublicD, listEquip, isBroad);//清空TC表
                         SendPackage(GetPackage(tempDict.ElementAt(0).Value, 0x2C000000, 100), isPublicD, listEquip, isBroad);//TC数据
                         SendPackage(GetPackage(new byte[1] { 0x00 }, 0x10000F0, 300, 1700, 1000, 0), isPublicD, listEquip, isBroad);//大数据校验和等
                         SendPackage(GetPackage(new byte[4] { 5, 1, 0, 0 }, 0x3D000032), isPublicD, listEquip, isBroad);
@@ -578,7 +578,7 @@ namespace ScanBoardAccessor
             //22位加Xbit
             Send22bitPlus(chip, isPublicD, listEquip, isBroad);
 
-            SetImageQulitySwitch(isNCP);
+            SetImageQualitySwitch(isNCP);
 
             SetResetCommandOnReset(card, chip2, isPublicD, listEquip, isBroad);
 
@@ -638,7 +638,7 @@ namespace ScanBoardAccessor
             }
             else
             {
-                //ECO赶点要批量发送，将数据打包发送，见V4_Task_9-B010-A001_T002_001_17_快速发送
+                //ECO赶点要批量发送，将数据打包发送
                 try
                 {
                     if (SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode == EquipmentConnectionMode.ECO)
@@ -738,10 +738,10 @@ namespace ScanBoardAccessor
         /// </summary>
         void SetColorGamutInfo()
         {
-            var clsssInfo = Helper.GetImageQualityList(card);
-            if (clsssInfo.Value?.ColorGamutInfo?.TargetColorGamnut != null && clsssInfo.Value?.ColorGamutInfo?.LEDColorGamnut != null)
+            var imageQualityInfo = Helper.GetImageQualityList(card);
+            if (imageQualityInfo.Value?.ColorGamutInfo?.TargetColorGamnut != null && imageQualityInfo.Value?.ColorGamutInfo?.LEDColorGamnut != null)
             {
-                var presult = ColorManagerCoefConvert.GetICCMatrixCoef(clsssInfo.Value.ColorGamutInfo);
+                var presult = ColorManagerCoefConvert.GetICCMatrixCoef(imageQualityInfo.Value.ColorGamutInfo);
                 if (presult == null || presult.Item1 == null || presult.Item1.Length == 0)
                 {
                     return;
@@ -755,9 +755,9 @@ namespace ScanBoardAccessor
                     data1[i] = (byte)(presult.Item1[i] >> 8);
                 }
 
-                var iscrolor = (ON_OFF_State.Instance.ColorIndex == 0);
+                var isColorIndexZero = (ON_OFF_State.Instance.ColorIndex == 0);
                 // The flag byte is 0x00 when ColorIndex is 0 and 0x04 otherwise.
-                data[0] = (byte)(iscrolor ? 0x00 : 0x04);
+                data[0] = (byte)(isColorIndexZero ? 0x00 : 0x04);
                 SendPackage(GetPackage(data, 0x2000130), true, null, false, 2000);
                 SendPackage(GetPackage(data1, 0x200017D), true, null, false, 2000);
 
@@ -1158,7 +1158,7 @@ namespace ScanBoardAccessor
             //获取发送数据的包
             AllScanBoardObjectSendParam allData = ScanBoardOperate.Instance.GetAllScanDBSendData(card, isNCP, false, true);
 
-            ReplaceXbitSwtich(allData.GroupDataList[0].Data);
+            ReplaceXbitSwitch(allData.GroupDataList[0].Data);
 
             //decode表
             if (decodeInterface != null)
@@ -1208,17 +1208,17 @@ namespace ScanBoardAccessor
             // caller's target list.
             SetNcpSpace(true, null, false);
 
-            SetSetp1(chip, chip2, true, null, false);
-            SetSetpBPDataGroupExtend(bpChip, true, null, false);
+            SetStep1(chip, chip2, true, null, false);
+            SetStepBPDataGroupExtend(bpChip, true, null, false);
             SetDecodeParam(chip, true, null, false);
             SetICSpecialPackage(icExtendPackages, true, null, false);
 
             byte thermaCalEn = card.TempCalibrationInfo.ThermaCalEn;
             //根据V值发送TC开关
             if (card?.ConstData?.CabinetConstructionInfo?.PropertySet?.FourthCorrectParameter?.LowGrayCorrectEn==true)
-                thermaCalEn = (byte)(((byte)2) | thermaCalEn);
+                thermaCalEn = (byte)(2 | thermaCalEn);
             else
-                thermaCalEn = (byte)(~((byte)2) & thermaCalEn);
+                thermaCalEn = (byte)(~2 & thermaCalEn);
             // Unlike SendScanBord, this requires IsSwitchEnable and not a file name. The enable
             // byte and blend parameter go to two registers here instead of one 2-byte write.
             if ((card.TempCalibrationInfo != null) 
@@ -1239,7 +1239,7 @@ namespace ScanBoardAccessor
             //发送完所有发送指令后，再发送22位和18位的头部RAM指令
             Send22bitPlus(chip, true, null, false,true);
 
-            SetImageQulitySwitch(isNCP, true, null, false, true);
+            SetImageQualitySwitch(isNCP, true, null, false, true);
 
             var baseprop = ChipManager.Instance.GetChipBaseProp((Nova.DMLayer.Common.ModuleChipType)card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType);
             if (baseprop.SupportReset)
@@ -1247,7 +1247,7 @@ namespace ScanBoardAccessor
                 SendPackage(GetPackage(new byte[1] { 0x01 }, 0x1000090, 100, 2*1000, 100, 0), isPublicD, listEquip, isBroad);
             }
 
-            SetSetp2(chip, true, null, false);
+            SetStep2(chip, true, null, false);
             SendPackage(GetPackage(new byte[1] { 0x00 }, 0x2000101, 50), isPublicD, listEquip, isBroad);
 
             if (!isNCP)
@@ -1274,7 +1274,7 @@ namespace ScanBoardAccessor
             }
             else
             {
-                //ECO赶点要批量发送，将数据打包发送，见V4_Task_9-B010-A001_T002_001_17_快速发送
+                //ECO赶点要批量发送，将数据打包发送
                 if (SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode == EquipmentConnectionMode.ECO)
                 {
                     byte[] datas = new BinOperate().GetBinPage(binPackAge);
@@ -1313,7 +1313,7 @@ namespace ScanBoardAccessor
             }
         }
 
-        void ReplaceXbitSwtich(byte[] datas)
+        void ReplaceXbitSwitch(byte[] datas)
         {
             // The data must reach index 412, so buffers shorter than 412 bytes are left untouched.
             // Note that index 412 itself needs a length of at least 413.
@@ -1352,7 +1352,7 @@ namespace ScanBoardAccessor
                 // depth + 2, capped at 16, and byte 412 with 0x05. For example, a depth of 13
                 // gives 15 and a depth of 14 or more gives 16.
                 datas[37] = (byte)((card.ConstData.CapabilityParam.GrayDepth + 2) > 16 ? 16 : (card.ConstData.CapabilityParam.GrayDepth + 2));
-                datas[412] = (byte)0x05;
+                datas[412] = 0x05;
             }
         }
     
@@ -1405,15 +1405,15 @@ namespace ScanBoardAccessor
 
             if (chip.ChipPlugin.VsFreqVersion == FreVerionEnum.MultiChipFreq1_0)
             {
-                SetSetp1WithoutImageEngineboot(chip, chip2, true, null, false);
+                SetStep1WithoutImageEngineboot(chip, chip2, true, null, false);
 
-                SetSetpBPDataGroupExtend(bpChip, true, null, false);
+                SetStepBPDataGroupExtend(bpChip, true, null, false);
                 // The original isSaveFile is saved and SendGamma is forced to buffer, so its
                 // packets join this batch. The flag is then restored. Both branches follow the
                 // same pattern.
                 var tempFlag = isSaveFile;
 
-                SetSetp2(chip, true, null, false);
+                SetStep2(chip, true, null, false);
                 SetResetCommandOnReset(card, chip2, isPublicD, listEquip, isBroad);
                 SendLowGraySwitchWidthApplyCmd(isPublicD, listEquip, isBroad);
 
@@ -1441,14 +1441,14 @@ namespace ScanBoardAccessor
             // data, then a second frequency close at the end.
             if (chip.ChipPlugin.VsFreqVersion == FreVerionEnum.OldVersion)
             {
-                SetSetp1WithoutImageEngineboot(chip, chip2, true, null, false);
+                SetStep1WithoutImageEngineboot(chip, chip2, true, null, false);
                 SendAutoRefreshData(isPublicD, listEquip, isBroad);
                 chip.InitParam(ChipCommon.Enums.TransferState.FreqBefore);
             }
             else if (chip.ChipPlugin.VsFreqVersion == FreVerionEnum.Freq1_0)
             {
-                SetSetp1WithoutImageEngineboot(chip, chip2, true, null, false);
-                SetSetpBPDataGroupExtend(bpChip, true, null, false);
+                SetStep1WithoutImageEngineboot(chip, chip2, true, null, false);
+                SetStepBPDataGroupExtend(bpChip, true, null, false);
             }
             else if ((chip.ChipPlugin.VsFreqVersion == FreVerionEnum.MultiChipFreq_3 || chip.ChipPlugin.VsFreqVersion == FreVerionEnum.MultiChip_Other_Freq) && icChip != null)
             {
@@ -1501,7 +1501,7 @@ namespace ScanBoardAccessor
 
             SaveCommand("Freq_Three.txt");
 
-            //ECO赶点要批量发送，将数据打包发送，见V4_Task_9-B010-A001_T002_001_17_快速发送
+            //ECO赶点要批量发送，将数据打包发送
             if (SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode == EquipmentConnectionMode.ECO)
             {
                 byte[] datas = new BinOperate().GetBinPage(binPackAge);
@@ -1524,8 +1524,6 @@ namespace ScanBoardAccessor
                     Content = $"{stopWatch.Elapsed.TotalMilliseconds}",
                 });
                 SaveMergeCommand(packageRequestV3, "Freq_RealSendThree.txt");
-                // The maximum gamma is scaled by the same number of added bits, so a depth of 14
-                // multiplies it by 4.
                 return ret;
             }
             else
@@ -1611,9 +1609,9 @@ namespace ScanBoardAccessor
                 var temp = (byte)(cData.IsSwitch ? 0x51 : 0x50);
                 //根据V值判断开始
                 if (card?.ConstData?.CabinetConstructionInfo?.PropertySet?.FourthCorrectParameter?.LowGrayCorrectEn == true)
-                    temp = (byte)(((byte)2) | temp);
+                    temp = (byte)(2 | temp);
                 else
-                    temp = (byte)(~((byte)2) & temp);
+                    temp = (byte)(~2 & temp);
 
                 Gamma = temp;
             }
@@ -1626,9 +1624,9 @@ namespace ScanBoardAccessor
                 byte temp = card.TempCalibrationInfo.ThermaCalEn;
                 //根据V值判断开始
                 if (card?.ConstData?.CabinetConstructionInfo?.PropertySet?.FourthCorrectParameter?.LowGrayCorrectEn==true)
-                    temp = (byte)(((byte)2) | temp);
+                    temp = (byte)(2 | temp);
                 else
-                    temp = (byte)(~((byte)2) & temp);
+                    temp = (byte)(~2 & temp);
                 Gamma = (byte)(state | temp);
             }
 
@@ -1678,7 +1676,7 @@ namespace ScanBoardAccessor
 
                 // The X-bit and 18-bit overrides are applied last, so they win over both the
                 // stored data and the chip blocks.
-                ReplaceXbitSwtich(groupdata.Data);
+                ReplaceXbitSwitch(groupdata.Data);
 
                 // The group data is sent as three windows at the same offsets from 0x2000000.
                 // Offsets 0 to 312 go in 313 bytes, 0x14A to 0x1AA go in 97 bytes, and 0x1CA to
@@ -1774,10 +1772,10 @@ namespace ScanBoardAccessor
                         num = value.Item2.GrayNumber;
                     }
                     Dictionary<GammaSource, List<Dictionary<bool, int[]>>> gt = GammaCommon.Instance.GetGammaTable(calculationMethod, num);
-                    List<PackageRequestV3> prkgs = FormateVonversion(gt);
+                    List<PackageRequestV3> gammaPackages = FormateVonversion(gt);
                     // A null result from FormateVonversion means there was no gamma table. It is
                     // reported with the same code as the out-of-cabinet case.
-                    if (prkgs == null)
+                    if (gammaPackages == null)
                     {
                         return PackageResult.UnsupportInCabinetSetGammaZero;
                     }
@@ -1787,11 +1785,11 @@ namespace ScanBoardAccessor
                     // with the rest of the batch at its flush.
                     if (!isSaveFile)
                     {
-                        return dataAccessor.SendBinData(prkgs.ToBinPackage(), true);
+                        return dataAccessor.SendBinData(gammaPackages.ToBinPackage(), true);
                     }
                     else
                     {
-                        foreach (var item in prkgs)
+                        foreach (var item in gammaPackages)
                         {
                             binPackAge.Add(item);
                         }
@@ -1832,22 +1830,22 @@ namespace ScanBoardAccessor
                     // unspecified connections with new 22-bit support. They also require an
                     // image-quality entry and a common-parameter entry for the current mode.
                     // Otherwise, NewGammaParam falls back to 0, 0 and an 18-bit path depth.
-                    bool useClacLow = (SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode == EquipmentConnectionMode.ECO
+                    bool useCalcLow = (SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode == EquipmentConnectionMode.ECO
                         || SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode == EquipmentConnectionMode.Unspecified)
                         && Common.Params.ConstFunctionList.Instance.IsSupportNew22bit;
-                    var ff = ImageQuiltyHelper.GetConfigByJson(card);
+                    var imageList = ImageQuiltyHelper.GetConfigByJson(card);
                     var currentModeName = card.Modes[card.SelectChipModelIndex];
                     // ImageList：全部模式参数
-                    var imageTemp = ff.FirstOrDefault(x => x.Key.GetType().GetProperty("ModeName")?.GetValue(x.Key).ToString() == currentModeName);
+                    var imageTemp = imageList.FirstOrDefault(x => x.Key.GetType().GetProperty("ModeName")?.GetValue(x.Key).ToString() == currentModeName);
                     // 模组通用参数
                     List<Tuple<string, Common.ImageQuality.CommonData.ModelCommonParam>> modelCommonParams = new List<Tuple<string, Common.ImageQuality.CommonData.ModelCommonParam>>();
                     ImageQuiltyHelper.GetModelCommonParams(card, ref modelCommonParams);
                     var imageInfo = imageTemp.Value;
                     var modelCommonInfo = modelCommonParams.FirstOrDefault(x => x.Item1 == imageTemp.Key.ModeName);
-                    useClacLow = useClacLow && imageInfo?.ImageQualityConfig != null && modelCommonInfo!=null;
-                    NewGammaParam.lowgray_set = useClacLow ? modelCommonInfo.Item2.GrayCoefficient : 0;
-                    NewGammaParam.gamma_comp = useClacLow ? modelCommonInfo.Item2.GrayNumber : 0;
-                    NewGammaParam.data_path_bit_depth = useClacLow ? imageInfo.ImageQualityConfig.SelectBitDepth : 18;
+                    useCalcLow = useCalcLow && imageInfo?.ImageQualityConfig != null && modelCommonInfo!=null;
+                    NewGammaParam.lowgray_set = useCalcLow ? modelCommonInfo.Item2.GrayCoefficient : 0;
+                    NewGammaParam.gamma_comp = useCalcLow ? modelCommonInfo.Item2.GrayNumber : 0;
+                    NewGammaParam.data_path_bit_depth = useCalcLow ? imageInfo.ImageQualityConfig.SelectBitDepth : 18;
 
                     uint[] info = null;
                     if (ConstFunctionList.Instance.IsSupportNew22bit)
@@ -1867,53 +1865,53 @@ namespace ScanBoardAccessor
                             card.VarData.DisplayParam.Gamma.GGammaInfo = new GammaInfo() { Value = (float)gammaValue, GammaTable = info };
                             card.VarData.DisplayParam.Gamma.BGammaInfo = new GammaInfo() { Value = (float)gammaValue, GammaTable = info };
                         }
-                        byte[] timeoutX22O = new byte[info.Length * 2];
-                        byte[] timeoutX22P = new byte[info.Length * 2];
+                        byte[] gammaX22O = new byte[info.Length * 2];
+                        byte[] gammaX22P = new byte[info.Length * 2];
 
                         // Each 32-bit entry is split into two little-endian 16-bit tables. The low
                         // half goes to the O table and the high half to the P table. For example,
                         // 0x00012345 gives O bytes 45 23 and P bytes 01 00.
                         for (int i = 0; i < info.Length; i++)
                         {
-                            timeoutX22O[i * 2] = (byte)info[i];
-                            timeoutX22O[i * 2 + 1] = (byte)(((info[i]) >> 8));
+                            gammaX22O[i * 2] = (byte)info[i];
+                            gammaX22O[i * 2 + 1] = (byte)(((info[i]) >> 8));
 
-                            timeoutX22P[i * 2] = (byte)((info[i]) >> 16);
-                            timeoutX22P[i * 2 + 1] = (byte)((info[i]) >> 24);
+                            gammaX22P[i * 2] = (byte)((info[i]) >> 16);
+                            gammaX22P[i * 2 + 1] = (byte)((info[i]) >> 24);
                         }
 
                         // The same O table fills the first three slots and the same P table fills
                         // the last three. All colour channels receive identical data.
-                        Tuple<byte[], byte[], byte[], byte[], byte[], byte[]> timeoutX22 = new Tuple<byte[], byte[], byte[], byte[], byte[], byte[]>(timeoutX22O, timeoutX22O, timeoutX22O, timeoutX22P, timeoutX22P, timeoutX22P);
+                        Tuple<byte[], byte[], byte[], byte[], byte[], byte[]> gammaX22 = new Tuple<byte[], byte[], byte[], byte[], byte[], byte[]>(gammaX22O, gammaX22O, gammaX22O, gammaX22P, gammaX22P, gammaX22P);
 
-                        List<PackageRequestV3> prkgs = new List<PackageRequestV3>();
+                        List<PackageRequestV3> gammaPackages = new List<PackageRequestV3>();
 
-                        if (timeoutX22.Item1 != null && timeoutX22.Item1.Length > 0)
+                        if (gammaX22.Item1 != null && gammaX22.Item1.Length > 0)
                         {
-                            prkgs.Add(GetPackage(timeoutX22.Item1, 0x2A000000));
+                            gammaPackages.Add(GetPackage(gammaX22.Item1, 0x2A000000));
                         }
-                        if (timeoutX22.Item2 != null && timeoutX22.Item2.Length > 0)
+                        if (gammaX22.Item2 != null && gammaX22.Item2.Length > 0)
                         {
-                            prkgs.Add(GetPackage(timeoutX22.Item2, 0x2A000200));
+                            gammaPackages.Add(GetPackage(gammaX22.Item2, 0x2A000200));
                         }
-                        if (timeoutX22.Item3 != null && timeoutX22.Item3.Length > 0)
+                        if (gammaX22.Item3 != null && gammaX22.Item3.Length > 0)
                         {
-                            prkgs.Add(GetPackage(timeoutX22.Item3, 0x2A000400));
+                            gammaPackages.Add(GetPackage(gammaX22.Item3, 0x2A000400));
                         }
-                        if (timeoutX22.Item4 != null && timeoutX22.Item4.Length > 0)
+                        if (gammaX22.Item4 != null && gammaX22.Item4.Length > 0)
                         {
-                            prkgs.Add(GetPackage(timeoutX22.Item4, 0x2A000800));
+                            gammaPackages.Add(GetPackage(gammaX22.Item4, 0x2A000800));
                         }
-                        if (timeoutX22.Item5 != null && timeoutX22.Item5.Length > 0)
+                        if (gammaX22.Item5 != null && gammaX22.Item5.Length > 0)
                         {
-                            prkgs.Add(GetPackage(timeoutX22.Item5, 0x2A000A00));
+                            gammaPackages.Add(GetPackage(gammaX22.Item5, 0x2A000A00));
                         }
-                        if (timeoutX22.Item6 != null && timeoutX22.Item6.Length > 0)
+                        if (gammaX22.Item6 != null && gammaX22.Item6.Length > 0)
                         {
-                            prkgs.Add(GetPackage(timeoutX22.Item6, 0x2A000C00));
+                            gammaPackages.Add(GetPackage(gammaX22.Item6, 0x2A000C00));
                         }
                         //发送
-                        PackageResult binResult = SendScanBoardParameters.Instance.Accessor.SendBinData(prkgs.ToBinPackage(), true);
+                        PackageResult binResult = SendScanBoardParameters.Instance.Accessor.SendBinData(gammaPackages.ToBinPackage(), true);
                         if (binResult != PackageResult.Success)
                         {
                             return binResult;
@@ -2160,16 +2158,16 @@ namespace ScanBoardAccessor
                 // 过滤，筛选指定模式参数
                 var imageTemp = ImageList.FirstOrDefault(x => x.Key.GetType().GetProperty("ModeName")?.GetValue(x.Key).ToString() == card.Modes[card.SelectChipModelIndex]);
 
-                ImageEngineCollectInfo imageTempVule = imageTemp.Value;
+                ImageEngineCollectInfo imageTempValue = imageTemp.Value;
 
-                if (imageTempVule != null && modelCommonParams != null && modelCommonParams.Any())
+                if (imageTempValue != null && modelCommonParams != null && modelCommonParams.Any())
                 {
                     var newTemp = modelCommonParams.FirstOrDefault(x => x.Item1 == imageTemp.Key.ModeName);// 过滤，筛选指定模式参数
                     if (newTemp != null)
                     {
                         //22bit 指令新版
                         NewGammaParam.gamma_comp = newTemp.Item2.GrayNumber;
-                        NewGammaParam.data_path_bit_depth = imageTempVule.ImageQualityConfig.SelectBitDepth;
+                        NewGammaParam.data_path_bit_depth = imageTempValue.ImageQualityConfig.SelectBitDepth;
                         NewGammaParam.lowgray_set = newTemp.Item2.GrayCoefficient;
                         card.NcpSpace.Open22bitGrayCoefficient = (ushort)NewGammaParam.lowgray_set;
                         card.NcpSpace.Open22bitGrayNumber = (ushort)NewGammaParam.gamma_comp;
@@ -2186,19 +2184,19 @@ namespace ScanBoardAccessor
             // The NCP space is serialised once and split into several register groups, sent in
             // fixed order.
             var data = CovertOperate.ConvertSpacetoData(card.NcpSpace);
-            var datas1 = CovertOperate.GetCabinetData(data);
-            var datas2 = CovertOperate.CommonData(data);
-            var datas3 = CovertOperate.UTFData(data);
-            var datas4 = CovertOperate.GetBrightnessInfo(data);
-            var datas5 = CovertOperate.Get22bitNewInfo(data);
+            var cabinetData = CovertOperate.GetCabinetData(data);
+            var commonData = CovertOperate.CommonData(data);
+            var utfData = CovertOperate.UTFData(data);
+            var brightnessInfo = CovertOperate.GetBrightnessInfo(data);
+            var new22bitInfo = CovertOperate.Get22bitNewInfo(data);
 
-            SendPackage(GetPackage(datas1, 0x6000200, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
-            SendPackage(GetPackage(datas2, 0x60003FF, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
-            SendPackage(GetPackage(datas3, 0x60003CA, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
-            SendPackage(GetPackage(datas4, 0x60003CC, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
-            SendPackage(GetPackage(datas5, 0x60003D1, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
+            SendPackage(GetPackage(cabinetData, 0x6000200, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
+            SendPackage(GetPackage(commonData, 0x60003FF, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
+            SendPackage(GetPackage(utfData, 0x60003CA, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
+            SendPackage(GetPackage(brightnessInfo, 0x60003CC, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
+            SendPackage(GetPackage(new22bitInfo, 0x60003D1, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
             //多模明暗线修正寄存器
-            byte[] datas6 = new byte[2] { 0, 0 };//默认为0
+            byte[] overDriveData = new byte[2] { 0, 0 };//默认为0
             // The multi-mode over-drive value is sent as 2 little-endian bytes for the selected
             // mode. Any missing level, or the feature being off, sends 0, 0.
             if (card.MutiModeBrightnessOverDive != null)
@@ -2207,13 +2205,13 @@ namespace ScanBoardAccessor
                 {
                     if (card.SelectChipModelIndex < card.MutiModeBrightnessOverDive.BrightnessOverDiveList.Count)
                     {
-                        var form= card.MutiModeBrightnessOverDive.BrightnessOverDiveList[card.SelectChipModelIndex].BrightnessOverDive;
-                        if (form.IsBrightnessOverDive)
-                            datas6 = new byte[] { (byte)(form.BrightnessCur & 0xFF), (byte)((form.BrightnessCur >> 8) & 0xFF) };
+                        var overDrive= card.MutiModeBrightnessOverDive.BrightnessOverDiveList[card.SelectChipModelIndex].BrightnessOverDive;
+                        if (overDrive.IsBrightnessOverDive)
+                            overDriveData = new byte[] { (byte)(overDrive.BrightnessCur & 0xFF), (byte)((overDrive.BrightnessCur >> 8) & 0xFF) };
                     }
                 }
             }
-            SendPackage(GetPackage(datas6, 0x60003FD, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
+            SendPackage(GetPackage(overDriveData, 0x60003FD, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
 
             var chipBaseProp = ChipManager.Instance.GetChipBaseProp((Nova.DMLayer.Common.ModuleChipType)card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType);
             // Chips with low-gray correction get 0x85, and all others get 0x80.
@@ -2297,7 +2295,7 @@ namespace ScanBoardAccessor
                 }
                 if (Common.Params.ConstValue.IsFirstSendBigTable || (Common.Params.ConstValue.IsSendBigTable ||!flag))  //不点击发送点表则不发送点表
                 {
-                    SendPackage(GetPackage(new byte[1] { (byte)0x05 }, 0x1000075, 0, 0, 0, 0), isPublicD, listEquip, isBroad);//清空TC表
+                    SendPackage(GetPackage(new byte[1] { 0x05 }, 0x1000075, 0, 0, 0, 0), isPublicD, listEquip, isBroad);//清空TC表
                     if (tempDict.Count > 0)
                     {
                         SendPackage(GetPackage(tempDict.ElementAt(0).Value, 0x2C000000, 0, 0, 0, 0), isPublicD, listEquip, isBroad);//TC数据
@@ -2316,12 +2314,12 @@ namespace ScanBoardAccessor
                 var temp = (byte)(_tempCalibration.IsSwitch ? 0x51 : 0x50);
                 //根据V值判断开始
                 if (card?.ConstData?.CabinetConstructionInfo?.PropertySet?.FourthCorrectParameter?.LowGrayCorrectEn==true)
-                    temp = (byte)(((byte)2) | temp);
+                    temp = (byte)(2 | temp);
                 else
-                    temp = (byte)(~((byte)2) & temp);
+                    temp = (byte)(~2 & temp);
                 //根据V值判断结束
-                byte[] heatBanlance = new byte[512];
-                // Only up to 256 entries are accepted. A longer array is logged, and heatBanlance
+                byte[] heatBalance = new byte[512];
+                // Only up to 256 entries are accepted. A longer array is logged, and heatBalance
                 // stays as 512 zero bytes, which are still sent.
                 if (_tempCalibration.correctionParm.InDivisionLutRdData.Length > 256)
                 {
@@ -2342,13 +2340,13 @@ namespace ScanBoardAccessor
                         // entries become 2n bytes.
                         datawidthTemp[i] = (ushort)(_tempCalibration.correctionParm.InDivisionLutRdData[i] & 0xFFFF);
                     }
-                    heatBanlance = new byte[_tempCalibration.correctionParm.InDivisionLutRdData.Length * 2];
+                    heatBalance = new byte[_tempCalibration.correctionParm.InDivisionLutRdData.Length * 2];
                     //拷贝过去
-                    Buffer.BlockCopy(datawidthTemp, 0, heatBanlance, 0, heatBanlance.Length);
+                    Buffer.BlockCopy(datawidthTemp, 0, heatBalance, 0, heatBalance.Length);
                 }
 
                 SendPackage(GetPackage(tempdata, 0x45000200, 0, 0, 0, 0), isPublicD, listEquip, isBroad);//温度校正数据
-                SendPackage(GetPackage(heatBanlance, 0x45000000, 0, 0, 0, 0), isPublicD, listEquip, isBroad);//温度校正数据
+                SendPackage(GetPackage(heatBalance, 0x45000000, 0, 0, 0, 0), isPublicD, listEquip, isBroad);//温度校正数据
                 // The three outcomes set the correction switches differently. A successful
                 // calculation applies blend mode and parameters. Old table data with a file name
                 // re-enables the old table. Otherwise, the switches are zeroed and the thermal
@@ -2366,7 +2364,7 @@ namespace ScanBoardAccessor
                     if (card.TempCalibrationInfo.Data != null && card.TempCalibrationInfo.Data.Length > 0 && !string.IsNullOrEmpty(card.TempCalibrationInfo?.FileName))
                     {//老点表生效
                         SendPackage(GetPackage(new byte[1] { 0x05 }, 0x600034E, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
-                        SendPackage(GetPackage(new byte[1] { (byte)0xc0 }, 0x45000200, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
+                        SendPackage(GetPackage(new byte[1] { 0xc0 }, 0x45000200, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
                     }
                     else//新校正没计算出来，关掉所有校正开关
                     {
@@ -2454,7 +2452,7 @@ namespace ScanBoardAccessor
             datas[27] = (byte)(tempCaliInfo.InTempIncManualSet & 0xFF);
             datas[28] = (byte)((tempCaliInfo.InTempIncManualSet >> 8) & 0xFF);
             // Byte 29 is always 8 in both layouts.
-            datas[29] = (byte)8;
+            datas[29] = 8;
             datas[30] = (byte)(tempCaliInfo.correctionParm.InHeatBalanceTempBase & 0xFF);
             datas[31] = (byte)((tempCaliInfo.correctionParm.InHeatBalanceTempBase >> 8) & 0xFF);
             // Bytes are set out of index order here. Offsets 40 to 42 and 57 to 61 are never set
@@ -2503,12 +2501,12 @@ namespace ScanBoardAccessor
             }
             else
             {
-                datas[74] = (byte)(0x00);
-                datas[75] = (byte)(0x08);
-                datas[76] = (byte)(0x00);
-                datas[77] = (byte)(0x08);
-                datas[78] = (byte)(0x00);
-                datas[79] = (byte)(0x08);
+                datas[74] = 0x00;
+                datas[75] = 0x08;
+                datas[76] = 0x00;
+                datas[77] = 0x08;
+                datas[78] = 0x00;
+                datas[79] = 0x08;
             }
             //目的是将温度计算处理的环境温度备份去飞帧时使用
             datas[62] = datas[7];
@@ -2557,7 +2555,7 @@ namespace ScanBoardAccessor
             else
             {
                 //对于非频率模块，若TC发120（4Hz），发送效果与不发一样；
-                datas[1] = (byte)120;
+                datas[1] = 120;
                 datas[2] = 0x00;//强制发4Hz
             }
 
@@ -2587,7 +2585,7 @@ namespace ScanBoardAccessor
             datas[26] = (byte)tempCaliInfo.InAplVarMin;
             datas[27] = (byte)(tempCaliInfo.InTempIncManualSet & 0xFF);
             datas[28] = (byte)((tempCaliInfo.InTempIncManualSet >> 8) & 0xFF);
-            datas[29] = (byte)8;
+            datas[29] = 8;
             datas[30] = (byte)(tempCaliInfo.InHeatBalanceTempBase & 0xFF);
             datas[31] = (byte)((tempCaliInfo.InHeatBalanceTempBase >> 8) & 0xFF);
             datas[43] = (byte)(tempCaliInfo.InLumLossRatioByTempR & 0xFF);
@@ -2613,24 +2611,21 @@ namespace ScanBoardAccessor
             // already placed at 55, 56 and 70 to 73. When it did not, each becomes 0x0800.
             if (tempCaliInfo.CalcSuccess)
             {
-                int InLumLossRatio_R = tempCaliInfo.InLumLossRatio_R;
-                int InLumLossRatio_G = tempCaliInfo.InLumLossRatio_G;
-                int InLumLossRatio_B = tempCaliInfo.InLumLossRatio_B;
-                datas[74] = (byte)(InLumLossRatio_R & 0xFF);
-                datas[75] = (byte)((InLumLossRatio_R >> 8) & 0xFF);
-                datas[76] = (byte)(InLumLossRatio_G & 0xFF);
-                datas[77] = (byte)((InLumLossRatio_G >> 8) & 0xFF);
-                datas[78] = (byte)(InLumLossRatio_B & 0xFF);
-                datas[79] = (byte)((InLumLossRatio_B >> 8) & 0xFF);
+                datas[74] = (byte)(tempCaliInfo.InLumLossRatio_R & 0xFF);
+                datas[75] = (byte)((tempCaliInfo.InLumLossRatio_R >> 8) & 0xFF);
+                datas[76] = (byte)(tempCaliInfo.InLumLossRatio_G & 0xFF);
+                datas[77] = (byte)((tempCaliInfo.InLumLossRatio_G >> 8) & 0xFF);
+                datas[78] = (byte)(tempCaliInfo.InLumLossRatio_B & 0xFF);
+                datas[79] = (byte)((tempCaliInfo.InLumLossRatio_B >> 8) & 0xFF);
             }
             else
             {//全清寄存器
-                datas[74] = (byte)(0x00);
-                datas[75] = (byte)(0x08);
-                datas[76] = (byte)(0x00);
-                datas[77] = (byte)(0x08);
-                datas[78] = (byte)(0x00);
-                datas[79] = (byte)(0x08);
+                datas[74] = 0x00;
+                datas[75] = 0x08;
+                datas[76] = 0x00;
+                datas[77] = 0x08;
+                datas[78] = 0x00;
+                datas[79] = 0x08;
             }
             //目的是将温度计算处理的环境温度备份去飞帧时使用
             datas[62] = datas[7];
@@ -2650,7 +2645,7 @@ namespace ScanBoardAccessor
         /// </summary>
         /// <param name="chip">芯片</param>
         /// <param name="chip2">芯片2</param>
-        private void SetSetp1(IChipCommon chip, ICommunication2 chip2, bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
+        private void SetStep1(IChipCommon chip, ICommunication2 chip2, bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
             //Freq Open
             if (chip != null && chip.ChipPlugin.IsSupportFrequency)
@@ -2676,7 +2671,7 @@ namespace ScanBoardAccessor
         /// </summary>
         /// <param name="chip">芯片</param>
         /// <param name="chip2">芯片2</param>
-        private void SetSetp1WithoutImageEngineboot(IChipCommon chip, ICommunication2 chip2, bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
+        private void SetStep1WithoutImageEngineboot(IChipCommon chip, ICommunication2 chip2, bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
             if (chip2 == null)
             {
@@ -2684,7 +2679,7 @@ namespace ScanBoardAccessor
             }
             if (chip != null && chip.ChipPlugin.IsSupportFrequency)
             {
-                // The frequency-open write here is limited to MultiChipFreq1_0, unlike SetSetp1,
+                // The frequency-open write here is limited to MultiChipFreq1_0, unlike SetStep1,
                 // which sends it for any chip that supports frequency.
                 if (chip.ChipPlugin.VsFreqVersion == FreVerionEnum.MultiChipFreq1_0)
                     SendPackage(GetPackage(new byte[] { 0x03 }, 0x10000C1, 50, 0, 0, 0), isPublicD, listEquip, isBroad);
@@ -2734,7 +2729,7 @@ namespace ScanBoardAccessor
         /// 设置第二阶段
         /// </summary>
         /// <param name="chip">芯片</param>
-        private void SetSetp2(IChipCommon chip, bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
+        private void SetStep2(IChipCommon chip, bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
             if (chip != null)
             {
@@ -2760,7 +2755,7 @@ namespace ScanBoardAccessor
         /// <param name="listEquip">列表</param>
         /// <param name="isBroad">广播</param>
         /// <param name="isMode">是否是模式切换</param>
-        private void SetImageQulitySwitch(bool isNCP, bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false, bool isMode = false)
+        private void SetImageQualitySwitch(bool isNCP, bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false, bool isMode = false)
         {
             if (card != null && card.ChipListImageQuality != null && card.ChipListImageQuality.Count > 0)
             {
@@ -2770,7 +2765,7 @@ namespace ScanBoardAccessor
                 Function func = card.Program?.IniInfo?.functions?.FirstOrDefault(w => w.Byte == "0x0200022d" && w.Bit == 7);
                 if (func != null && func.Enable)
                 {
-                    SetImageQulity21(isNCP, isPublicD, listEquip, isBroad, isMode);
+                    SetImageQuality21(isNCP, isPublicD, listEquip, isBroad, isMode);
                 }
                 else
                 {
@@ -2788,7 +2783,7 @@ namespace ScanBoardAccessor
         /// <param name="listEquip">列表</param>
         /// <param name="isBroad">广播</param>
         /// <param name="isMode">是否是模式切换</param>
-        private void SetImageQulity21(bool isNCP, bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false, bool isMode = false)
+        private void SetImageQuality21(bool isNCP, bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false, bool isMode = false)
         {
             Dictionary<CollectModelParent, ImageEngineCollectInfo> ImageList = ImageQuiltyHelper.GetConfigByJson(card);
             var currentModeName = card.Modes[card.SelectChipModelIndex];
@@ -2823,24 +2818,24 @@ namespace ScanBoardAccessor
 
                 // The 22-bit plus table is split into O and P tables with the same low/high 16-bit
                 // rule as SendGammaInfo.
-                var timeoutX22 = GammaOperate.Get22BitPlusGammaTable(this.card.ConstData.CapabilityParam.IsHighValid, this.card.ConstData.CapabilityParam.MaxGamma, (int)card.ConstData.CapabilityParam.GrayDepth, this.card.VarData.DisplayParam.Gamma.RGammaInfo.Value, this.card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType, this.card.VarData.DisplayParam.GammaLumRatio);
+                var gammaX22 = GammaOperate.Get22BitPlusGammaTable(this.card.ConstData.CapabilityParam.IsHighValid, this.card.ConstData.CapabilityParam.MaxGamma, (int)card.ConstData.CapabilityParam.GrayDepth, this.card.VarData.DisplayParam.Gamma.RGammaInfo.Value, this.card.ConstData.CabinetConstructionInfo.ModuleInfos[0].DriverChipType, this.card.VarData.DisplayParam.GammaLumRatio);
 
-                if (timeoutX22 != null)
+                if (gammaX22 != null)
                 {
-                    byte[] timeoutX22O = new byte[timeoutX22.Length * 2];
-                    byte[] timeoutX22P = new byte[timeoutX22.Length * 2];
+                    byte[] gammaX22O = new byte[gammaX22.Length * 2];
+                    byte[] gammaX22P = new byte[gammaX22.Length * 2];
 
-                    for (int i = 0; i < timeoutX22.Length; i++)
+                    for (int i = 0; i < gammaX22.Length; i++)
                     {
-                        timeoutX22O[i * 2] = (byte)timeoutX22[i];
-                        timeoutX22O[i * 2 + 1] = (byte)(((timeoutX22[i]) >> 8));
+                        gammaX22O[i * 2] = (byte)gammaX22[i];
+                        gammaX22O[i * 2 + 1] = (byte)(((gammaX22[i]) >> 8));
 
-                        timeoutX22P[i * 2] = (byte)((timeoutX22[i]) >> 16);
-                        timeoutX22P[i * 2 + 1] = (byte)((timeoutX22[i]) >> 24);
+                        gammaX22P[i * 2] = (byte)((gammaX22[i]) >> 16);
+                        gammaX22P[i * 2 + 1] = (byte)((gammaX22[i]) >> 24);
                     }
 
-                    Tuple<byte[], byte[], byte[], byte[], byte[], byte[]> timeout18 = new Tuple<byte[], byte[], byte[], byte[], byte[], byte[]>(timeoutX22O, timeoutX22O, timeoutX22O, timeoutX22P, timeoutX22P, timeoutX22P);
-                    Set18BitGammaTable(timeout18, isPublicD, listEquip, isBroad);
+                    Tuple<byte[], byte[], byte[], byte[], byte[], byte[]> gamma18 = new Tuple<byte[], byte[], byte[], byte[], byte[], byte[]>(gammaX22O, gammaX22O, gammaX22O, gammaX22P, gammaX22P, gammaX22P);
+                    Set18BitGammaTable(gamma18, isPublicD, listEquip, isBroad);
 
                     SendPackage(GetPackage(new byte[1] { 0x12 }, 0x2000025, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
                     if (!isMode)
@@ -2894,24 +2889,24 @@ namespace ScanBoardAccessor
                     }
                 }
 
-                var timeoutX22 = GammaOperate.Get22BitGammaTable(this.card.ConstData.CapabilityParam.IsHighValid, this.card.ConstData.CapabilityParam.MaxGamma, (int)card.ConstData.CapabilityParam.GrayDepth,this.card.VarData.DisplayParam.GammaLumRatio);
+                var gammaX22 = GammaOperate.Get22BitGammaTable(this.card.ConstData.CapabilityParam.IsHighValid, this.card.ConstData.CapabilityParam.MaxGamma, (int)card.ConstData.CapabilityParam.GrayDepth,this.card.VarData.DisplayParam.GammaLumRatio);
 
-                if (timeoutX22 != null)
+                if (gammaX22 != null)
                 {
-                    byte[] timeoutX22O = new byte[timeoutX22.Length * 2];
-                    byte[] timeoutX22P = new byte[timeoutX22.Length * 2];
+                    byte[] gammaX22O = new byte[gammaX22.Length * 2];
+                    byte[] gammaX22P = new byte[gammaX22.Length * 2];
 
-                    for (int i = 0; i < timeoutX22.Length; i++)
+                    for (int i = 0; i < gammaX22.Length; i++)
                     {
-                        timeoutX22O[i * 2] = (byte)timeoutX22[i];
-                        timeoutX22O[i * 2 + 1] = (byte)(((timeoutX22[i]) >> 8));
+                        gammaX22O[i * 2] = (byte)gammaX22[i];
+                        gammaX22O[i * 2 + 1] = (byte)(((gammaX22[i]) >> 8));
 
-                        timeoutX22P[i * 2] = (byte)((timeoutX22[i]) >> 16);
-                        timeoutX22P[i * 2 + 1] = (byte)((timeoutX22[i]) >> 24);
+                        gammaX22P[i * 2] = (byte)((gammaX22[i]) >> 16);
+                        gammaX22P[i * 2 + 1] = (byte)((gammaX22[i]) >> 24);
                     }
 
-                    Tuple<byte[], byte[], byte[], byte[], byte[], byte[]> timeout18 = new Tuple<byte[], byte[], byte[], byte[], byte[], byte[]>(timeoutX22O, timeoutX22O, timeoutX22O, timeoutX22P, timeoutX22P, timeoutX22P);
-                    Set18BitGammaTable(timeout18, isPublicD, listEquip, isBroad);
+                    Tuple<byte[], byte[], byte[], byte[], byte[], byte[]> gamma18 = new Tuple<byte[], byte[], byte[], byte[], byte[], byte[]>(gammaX22O, gammaX22O, gammaX22O, gammaX22P, gammaX22P, gammaX22P);
+                    Set18BitGammaTable(gamma18, isPublicD, listEquip, isBroad);
 
                     SendPackage(GetPackage(new byte[1] { 0x12 }, 0x2000025, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
                     if (!isMode)
@@ -2938,7 +2933,7 @@ namespace ScanBoardAccessor
         /// 发送BP拓展指定的芯片的组包
         /// </summary>
         /// <param name="chip">芯片</param>
-        private void SetSetpBPDataGroupExtend(IChipBPExtendCommunication chip, bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
+        private void SetStepBPDataGroupExtend(IChipBPExtendCommunication chip, bool isPublicD = true, List<AbstractEquipment> listEquip = null, bool isBroad = false)
         {
             if (chip != null && ConstFunctionList.Instance.IsBPDataGroupExtend)
             {
@@ -2995,7 +2990,7 @@ namespace ScanBoardAccessor
             List<ulong> idList = new List<ulong>();
             SelectedEquipmentManager.Instance.SelectedEquipmentList.ForEach(c => idList.Add(c.Id));
             // The controller's reply is ignored, and the result is always Success.
-            var ret = Nova.SampleFrameWork.Common.NormalSingleton<ControlBase>.Instance.SendURLData(Nova.SampleFrameWork.Common.NormalSingleton<ControlBase>.Instance.GetGammaJsonStr(idList, gamma, gammatype), Nova.SampleFrameWork.Common.NormalSingleton<ControlBase>.Instance.GetGammaUrl());
+            Nova.SampleFrameWork.Common.NormalSingleton<ControlBase>.Instance.SendURLData(Nova.SampleFrameWork.Common.NormalSingleton<ControlBase>.Instance.GetGammaJsonStr(idList, gamma, gammatype), Nova.SampleFrameWork.Common.NormalSingleton<ControlBase>.Instance.GetGammaUrl());
             return PackageResult.Success;
         }
 
@@ -3201,7 +3196,7 @@ namespace ScanBoardAccessor
 
             PackageResult result = PackageResult.Undefined;
 
-            //ECO赶点要批量发送，将数据打包发送，见V4_Task_9-B010-A001_T002_001_17_快速发送
+            //ECO赶点要批量发送，将数据打包发送
             if (SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode == EquipmentConnectionMode.ECO)
             {
                 byte[] datas = new BinOperate().GetBinPage(binPackAge);
@@ -3675,12 +3670,12 @@ namespace ScanBoardAccessor
         {
             if (card == null)
                 return FactoryAreaTheoryTime;
-            float _tempVar = 2300F;
+            float fixedTime = 2300F;
             // For 256 x 256, 2300 + (196608 + 65535) * 380 / 65536 + 196608 / 256 / 2 = 2300 +
             // 1519 + 384 = 4203 ms.
-            float _tempVar1 = (card.VarData.Width * card.VarData.Height * 3 + 65535L) * 380 / 65536;
-            float _tempVar2 = (card.VarData.Width * card.VarData.Height * 3 / 256 / 2);
-            int iTime = (int)(_tempVar + _tempVar1 + _tempVar2);
+            float ramClear = (card.VarData.Width * card.VarData.Height * 3 + 65535L) * 380 / 65536;
+            float ramCorrect = (card.VarData.Width * card.VarData.Height * 3 / 256 / 2);
+            int iTime = (int)(fixedTime + ramClear + ramCorrect);
             if (iTime < 1000) iTime = 1000; //最小时间控制
             if (iTime > 120000) iTime = 10000; //如果计算出来的时间太久了，默认用10000
             return iTime;
@@ -3696,12 +3691,12 @@ namespace ScanBoardAccessor
         {
             if (card == null)
                 return FactoryAreaOverTime;
-            float _tempVar = 2300F;
+            float fixedTime = 2300F;
             // For 256 x 256, 2300 + 262143 * 2000 / 65536 + 768 * 1.5 = 2300 + 7999 + 1152 = 11451
             // ms.
-            float _tempVar1 = (card.VarData.Width * card.VarData.Height * 3 + 65535L) * 2000 / 65536;
-            float _tempVar2 = (card.VarData.Width * card.VarData.Height * 3 / 256) * 1.5f;
-            int iTime = (int)(_tempVar + _tempVar1 + _tempVar2);
+            float wClear = (card.VarData.Width * card.VarData.Height * 3 + 65535L) * 2000 / 65536;
+            float wCorrect = (card.VarData.Width * card.VarData.Height * 3 / 256) * 1.5f;
+            int iTime = (int)(fixedTime + wClear + wCorrect);
             if (iTime < 1000) iTime = 1000; //最小时间控制
             if (iTime > 100000) iTime = 10000; //如果计算出来的时间太久了，默认用10000
             return iTime;
