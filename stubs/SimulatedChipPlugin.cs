@@ -106,7 +106,7 @@ namespace Stubs
         /// </summary>
         internal static List<T> Pick<T>(List<Block> blocks, List<PackageRequest> packages)
         {
-            IEnumerable<object> items = typeof(T) == typeof(Block) ? blocks : (IEnumerable<object>)packages;
+            IEnumerable<object> items = typeof(T) == typeof(Block) ? blocks : packages;
             return items?.Cast<T>().ToList();
         }
     }

@@ -93,17 +93,17 @@ namespace ScanBoardAccessor.Tests
         protected SimulatedController SendAgainBehindController(Func<PackageResult> send, EquipmentConnectionMode mode)
         {
             send();
-            List<string> first = WriteLog(Device);
+            List<string> first = FormatWrites(Device);
             SimulatedController controller = new SimulatedController(new ulong[] { 2 }, 2.2f, 1920, 1080);
             SimulatedReceiverCard device = new SimulatedReceiverCard() { Id = 2, IpAddress = controller.Address };
             SelectedEquipmentManager.Instance.SelectedEquipmentList = new List<AbstractEquipment>() { device };
             SelectedEquipmentManager.Instance.SelectedEquipmentConnectionMode = mode;
             Assert.Equal(PackageResult.Success, send());
-            Assert.Equal(first, WriteLog(device));
+            Assert.Equal(first, FormatWrites(device));
             return controller;
         }
 
-        private static List<string> WriteLog(SimulatedReceiverCard device)
+        private static List<string> FormatWrites(SimulatedReceiverCard device)
         {
             return device.Writes.Select(w => string.Format("{0:X}+{1}:{2}", w.Address, w.Offset, Convert.ToHexString(w.Data))).ToList();
         }

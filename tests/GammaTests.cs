@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Common.ImageQuality.CommonData;
 using Common.ImageQuality.IC;
 using Common.Params;
 using Nova.DMLayer.Object;
@@ -10,7 +9,7 @@ using SI.ControllerMode;
 using SI.ControllerMode.Equipment;
 using TBSGamma;
 using Xunit;
-using Tag = Nova.DMLayer.Common.Data.GlobalDefine;
+using Nova.DMLayer.Common.Data;
 
 namespace ScanBoardAccessor.Tests
 {
@@ -219,15 +218,15 @@ namespace ScanBoardAccessor.Tests
         {
             Assert.Equal(PackageResult.Success, v4.SendGamma(2.35, true));
 
-            foreach (int tag in new[] { Tag.ClrAdjRegisterTagAddr.GammaTableGreen, Tag.ClrAdjRegisterTagAddr.GammaTableBlue, Tag.ClrAdjRegisterTagAddr.GammaTableRed })
+            foreach (int tag in new[] { GlobalDefine.ClrAdjRegisterTagAddr.GammaTableGreen, GlobalDefine.ClrAdjRegisterTagAddr.GammaTableBlue, GlobalDefine.ClrAdjRegisterTagAddr.GammaTableRed })
             {
                 Assert.Equal(0x3FFFCu, Entries(Device.ReadTag((uint)tag, 0, 1024), 4)[255]);
             }
-            Assert.Equal(0xFFFFu, Entries(Device.ReadTag(Tag.ScanBoardRegisterTable.GammaTableRed, 0, 2048), 4)[511]);
-            Assert.Equal(0xFFFFu, Entries(Device.ReadTag(Tag.ScanBoardRegisterTable.GammaTableRedHigh, 0, 4096), 4)[1023]);
+            Assert.Equal(0xFFFFu, Entries(Device.ReadTag(GlobalDefine.ScanBoardRegisterTable.GammaTableRed, 0, 2048), 4)[511]);
+            Assert.Equal(0xFFFFu, Entries(Device.ReadTag(GlobalDefine.ScanBoardRegisterTable.GammaTableRedHigh, 0, 4096), 4)[1023]);
             Assert.Equal(new[] { 1024, 1024, 1024, 2048, 2048, 2048, 4096, 4096, 4096, 2, 1 }, Device.Writes.Select(w => w.Data.Length));
-            Assert.Equal(new byte[] { 0x00, 0x03 }, Device.ReadTag(Tag.ScanBoardRegisterTable.CurrentConfigWriteRegister, 0, 2));
-            Assert.Equal(new byte[] { 0x57 }, Device.ReadTag(Tag.ScanBoardRegisterTable.Freq_Gamma, 0, 1));
+            Assert.Equal(new byte[] { 0x00, 0x03 }, Device.ReadTag(GlobalDefine.ScanBoardRegisterTable.CurrentConfigWriteRegister, 0, 2));
+            Assert.Equal(new byte[] { 0x57 }, Device.ReadTag(GlobalDefine.ScanBoardRegisterTable.Freq_Gamma, 0, 1));
         }
 
         [Fact]
@@ -238,7 +237,7 @@ namespace ScanBoardAccessor.Tests
 
             v4.SendGamma(2.2, true);
 
-            Assert.Equal(new byte[] { 4, 0, 0, 0, 0, 4, 0, 0 }, Device.ReadTag(Tag.ClrAdjRegisterTagAddr.GammaTableBlue, 0, 8));
+            Assert.Equal(new byte[] { 4, 0, 0, 0, 0, 4, 0, 0 }, Device.ReadTag(GlobalDefine.ClrAdjRegisterTagAddr.GammaTableBlue, 0, 8));
             Assert.Equal(8, Device.Writes[1].Data.Length);
             Assert.Equal(2048, Device.Writes[3].Data.Length);
         }
@@ -254,7 +253,7 @@ namespace ScanBoardAccessor.Tests
 
             Device.Writes.Clear();
             v4.Set18BitGammaTable(Tuple.Create(low, low, low, high, high, high));
-            Assert.Equal(new byte[] { 1, 2, 5, 6, 3, 4, 7, 8 }, Device.ReadTag(Tag.ScanBoardRegisterTable.VarietyFreqAllpassL, 0, 8));
+            Assert.Equal(new byte[] { 1, 2, 5, 6, 3, 4, 7, 8 }, Device.ReadTag(GlobalDefine.ScanBoardRegisterTable.VarietyFreqAllpassL, 0, 8));
             Assert.Equal(PackageResult.ParameterException, v4.Set18BitGammaTable(Tuple.Create(low, low, low, high, high, (byte[])null)));
         }
     }

@@ -6,7 +6,6 @@ using ProtocalLibComomon;
 using SI.ControllerMode.Equipment;
 using Stubs;
 using Xunit;
-using Tag = Nova.DMLayer.Common.Data.GlobalDefine;
 
 namespace ScanBoardAccessor.Tests
 {
@@ -29,7 +28,7 @@ namespace ScanBoardAccessor.Tests
             Assert.Equal(50f, Card.VarData.DisplayParam.BrightPercent);
 
             Assert.Equal(PackageResult.Success, v4.SendNomalBright(100));
-            Assert.Equal(new byte[] { 0xFF, 0x03 }, V4Reg(Tag.ClrAdjRegisterTagAddr.AllPassAdjPara, 0, 2));
+            Assert.Equal(new byte[] { 0xFF, 0x03 }, V4Reg(GlobalDefine.ClrAdjRegisterTagAddr.AllPassAdjPara, 0, 2));
         }
 
         [Fact]
@@ -47,10 +46,10 @@ namespace ScanBoardAccessor.Tests
 
             v4.SendTestFrame(0x05);
             v4.SendTestFrame(0x09, listed);
-            Assert.Equal(new byte[] { 0x05 }, V4Reg(Tag.ClrAdjRegisterTagAddr.DbType, 0, 1));
-            Assert.Equal(new byte[] { 0x09 }, other.ReadTag(Tag.ClrAdjRegisterTagAddr.DbType, 0, 1));
+            Assert.Equal(new byte[] { 0x05 }, V4Reg(GlobalDefine.ClrAdjRegisterTagAddr.DbType, 0, 1));
+            Assert.Equal(new byte[] { 0x09 }, other.ReadTag(GlobalDefine.ClrAdjRegisterTagAddr.DbType, 0, 1));
             v4.SendNomalTestFrame();
-            Assert.Equal(new byte[] { 0x00 }, V4Reg(Tag.ClrAdjRegisterTagAddr.DbType, 0, 1));
+            Assert.Equal(new byte[] { 0x00 }, V4Reg(GlobalDefine.ClrAdjRegisterTagAddr.DbType, 0, 1));
         }
 
         [Fact]
@@ -64,10 +63,10 @@ namespace ScanBoardAccessor.Tests
 
             v4.SendBlackTestFrame(true);
             v4.SendLockTestFrame(true);
-            Assert.Equal(new byte[] { 0x01 }, V4Reg(Tag.ClrAdjRegisterTagAddr.Priority, 0, 1));
-            Assert.Equal(new byte[] { 0x01 }, V4Reg(Tag.ClrAdjRegisterTagAddr.FaultDetectionSwitch, 0, 1));
+            Assert.Equal(new byte[] { 0x01 }, V4Reg(GlobalDefine.ClrAdjRegisterTagAddr.Priority, 0, 1));
+            Assert.Equal(new byte[] { 0x01 }, V4Reg(GlobalDefine.ClrAdjRegisterTagAddr.FaultDetectionSwitch, 0, 1));
             v4.SendLockTestFrame(false);
-            Assert.Equal(new byte[] { 0x00 }, V4Reg(Tag.ClrAdjRegisterTagAddr.FaultDetectionSwitch, 0, 1));
+            Assert.Equal(new byte[] { 0x00 }, V4Reg(GlobalDefine.ClrAdjRegisterTagAddr.FaultDetectionSwitch, 0, 1));
         }
 
         [Fact]
@@ -79,7 +78,7 @@ namespace ScanBoardAccessor.Tests
             Assert.Equal(0x10000C1u, Device.Writes[Device.Writes.Count - 1].Address);
 
             Assert.Equal(PackageResult.Success, v4.SendFrequency(10000));
-            Assert.Equal(new byte[] { 0xE2, 0x04, 0x00 }, V4Reg(Tag.ClrAdjRegisterTagAddr.SpreadSpectrumFrequency, 269, 3));
+            Assert.Equal(new byte[] { 0xE2, 0x04, 0x00 }, V4Reg(GlobalDefine.ClrAdjRegisterTagAddr.SpreadSpectrumFrequency, 269, 3));
         }
 
         [Fact]
@@ -91,9 +90,9 @@ namespace ScanBoardAccessor.Tests
             Assert.Equal(new byte[] { 0x03 }, Device.Read(0x1000011, 1));
 
             v4.SolidParam();
-            Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF }, V4Reg(Tag.ClrAdjRegisterTagAddr.ClrAdjParamToSpiFlash, 0, 4));
+            Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF }, V4Reg(GlobalDefine.ClrAdjRegisterTagAddr.ClrAdjParamToSpiFlash, 0, 4));
             v4.SolidParam(data: new byte[] { 0x01, 0x02 });
-            Assert.Equal(new byte[] { 0x01, 0x02, 0xFF, 0xFF }, V4Reg(Tag.ClrAdjRegisterTagAddr.ClrAdjParamToSpiFlash, 0, 4));
+            Assert.Equal(new byte[] { 0x01, 0x02, 0xFF, 0xFF }, V4Reg(GlobalDefine.ClrAdjRegisterTagAddr.ClrAdjParamToSpiFlash, 0, 4));
         }
 
         [Fact]
@@ -103,11 +102,11 @@ namespace ScanBoardAccessor.Tests
             Assert.Equal(new byte[] { 0x45, 0x23, 0x02, 0x00 }, Device.Read(0x5000000, 4));
 
             v4.SendCustomGamma(new int[] { 0x012345 });
-            foreach (int tag in new[] { Tag.ClrAdjRegisterTagAddr.GammaTableGreen, Tag.ClrAdjRegisterTagAddr.GammaTableBlue, Tag.ClrAdjRegisterTagAddr.GammaTableRed })
+            foreach (int tag in new[] { GlobalDefine.ClrAdjRegisterTagAddr.GammaTableGreen, GlobalDefine.ClrAdjRegisterTagAddr.GammaTableBlue, GlobalDefine.ClrAdjRegisterTagAddr.GammaTableRed })
             {
                 Assert.Equal(new byte[] { 0x45, 0x23, 0x01, 0x00 }, V4Reg(tag, 0, 4));
             }
-            Assert.Equal(new byte[] { 0x00, 0x03 }, V4Reg(Tag.ScanBoardRegisterTable.CurrentConfigWriteRegister, 0, 2));
+            Assert.Equal(new byte[] { 0x00, 0x03 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.CurrentConfigWriteRegister, 0, 2));
         }
 
         [Fact]
@@ -131,9 +130,9 @@ namespace ScanBoardAccessor.Tests
             v4.SendFailEliminationEn(new byte[] { 1 });
             v4.SendSmartDrawPoint(new byte[] { 2 });
             v4.SendSmartColorEn(new byte[] { 4 }, 0x77);
-            Assert.Equal(data, V4Reg(Tag.ScanBoardRegisterTable.ConfigICData, 0x10, 2));
+            Assert.Equal(data, V4Reg(GlobalDefine.ScanBoardRegisterTable.ConfigICData, 0x10, 2));
             Assert.Equal(new byte[] { 1 }, V4Reg(0xA0, 425, 1));
-            Assert.Equal(new byte[] { 2 }, V4Reg(Tag.ClrAdjRegisterTagAddr.EngineerScreenOverview, 0, 1));
+            Assert.Equal(new byte[] { 2 }, V4Reg(GlobalDefine.ClrAdjRegisterTagAddr.EngineerScreenOverview, 0, 1));
             Assert.Equal(new byte[] { 4 }, V4Reg(0x77, 0, 1));
             Assert.Equal(PackageResult.UnSendException, v4.SendFailEliminationCommand(data));
             Assert.Equal(PackageResult.UnSendException, v4.SendRegisterResetCommand(data));
@@ -199,11 +198,11 @@ namespace ScanBoardAccessor.Tests
         public void V4ScannerXBitEnIsReadModifyWrite()
         {
             v4.SendChipRegisterData(new byte[0], 0);
-            Device.SendData(new FourthGenProtocolLib.PackageRequestV4() { TagAddr = 0x13, Offset = -1, DataFour = new byte[] { 6, 1, 0, 9, 1, 14 } }, false, 0);
+            Device.SendData(new FourthGenProtocolLib.PackageRequestV4() { TagAddr = GlobalDefine.ScanBoardRegisterTable.XBitFlag, Offset = -1, DataFour = new byte[] { 6, 1, 0, 9, 1, 14 } }, false, 0);
 
             Assert.Equal(PackageResult.Success, v4.SetScannerXBitEN(true));
-            Assert.Equal(new byte[] { 6, 1, 1, 9, 1, 14 }, V4Reg(0x13, 0, 6));
-            Assert.Equal(new byte[] { 0x00, 0x03 }, V4Reg(Tag.ScanBoardRegisterTable.CurrentConfigWriteRegister, 0, 2));
+            Assert.Equal(new byte[] { 6, 1, 1, 9, 1, 14 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.XBitFlag, 0, 6));
+            Assert.Equal(new byte[] { 0x00, 0x03 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.CurrentConfigWriteRegister, 0, 2));
 
             Device.IsOnline = false;
             Assert.Equal(PackageResult.ParameterException, v4.SetScannerXBitEN(false));

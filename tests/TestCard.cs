@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Nova.DMLayer.Object;
 using Nova.DMLayer.Object.ScanBoard;
-using ScanBoardAccessor;
 using SI.ControllerMode;
 using SI.ControllerMode.Equipment;
 using Stubs;

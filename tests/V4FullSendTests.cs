@@ -10,7 +10,7 @@ using SI.ControllerMode;
 using SI.ControllerMode.Equipment;
 using Stubs;
 using Xunit;
-using Def = Nova.DMLayer.Common.Data.GlobalDefine;
+using Nova.DMLayer.Common.Data;
 
 namespace ScanBoardAccessor.Tests
 {
@@ -36,7 +36,7 @@ namespace ScanBoardAccessor.Tests
             Card.VarData.DisplayParam.BrightPercent = 50;
         }
 
-        private byte[] Tag(int tag, int offset, int length)
+        private byte[] V4Reg(int tag, int offset, int length)
         {
             return Device.ReadTag((uint)tag, offset, length);
         }
@@ -60,30 +60,30 @@ namespace ScanBoardAccessor.Tests
             a0[5] = 0x99;
             Assert.Equal(new byte[2], Device.Writes.First().Data);
             Assert.Equal(new byte[] { 0xFF, 0x01 }, Device.Writes.Last().Data);
-            Assert.All(new[] { Device.Writes.First(), Device.Writes.Last() }, w => Assert.Equal((uint)Def.ClrAdjRegisterTagAddr.AllPassAdjPara, w.Address));
-            Assert.Equal(a0, Tag(0xA0, 0, 16));
-            Assert.Equal(new byte[] { 0xD1, 0xD2 }, Tag(Def.ScanBoardRegisterTable.Scanboard02Register, 30, 2));
-            Assert.Equal(new byte[] { 1, 2 }, Tag(Def.ClrAdjRegisterTagAddr.FineGainAdjPara, 0, 2));
-            Assert.Equal(new byte[] { 5, 6 }, Tag(Def.ClrAdjRegisterTagAddr.FineGainAdjPara, 0x100, 2));
-            Assert.Equal(new byte[] { 3, 4 }, Tag(Def.ScanBoardRegisterTable.LatchAdress, 0, 2));
-            Assert.Equal(new byte[] { 0, 0, 0, 1, 0, 0, 1, 0, 1, 1, 0, 0 }, Tag(Def.ScanBoardRegisterTable.DetectionAddress, 0, 12));
-            Assert.Equal(new byte[] { 0xDD }, Tag(Def.ScanBoardRegisterTable.DetectionFlag, 0x6FE, 1));
-            Assert.Equal(Encoding.UTF8.GetBytes("Cab-1"), Tag(Def.ScanBoardRegisterTable.SmartCabinetModuleInfo, 0, 5));
-            Assert.Equal(new byte[] { 5, 0, 0xFF, 0x01, 0xFF, 0xFF, 0xFF }, Tag(Def.ScanBoardRegisterTable.SmartCabinetModuleInfo, 0x1CA, 7));
-            Assert.Equal(new[] { new byte[] { 3 }, new byte[] { 1 }, new byte[] { 0 } }, TagWrites(Def.ScanBoardRegisterTable.AllInOne7FFF));
-            Assert.Equal(new byte[] { 0x11, 0x22 }, Tag(0x90, 4, 2));
-            Assert.Equal(new byte[] { 0x33 }, Tag(0x91, 0, 1));
-            Assert.Equal(new byte[] { 0x09 }.Concat(new byte[15]), TagWrites(Def.ClrAdjRegisterTagAddr.ScanBoardMask).Single());
+            Assert.All(new[] { Device.Writes.First(), Device.Writes.Last() }, w => Assert.Equal((uint)GlobalDefine.ClrAdjRegisterTagAddr.AllPassAdjPara, w.Address));
+            Assert.Equal(a0, V4Reg(0xA0, 0, 16));
+            Assert.Equal(new byte[] { 0xD1, 0xD2 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.Scanboard02Register, 30, 2));
+            Assert.Equal(new byte[] { 1, 2 }, V4Reg(GlobalDefine.ClrAdjRegisterTagAddr.FineGainAdjPara, 0, 2));
+            Assert.Equal(new byte[] { 5, 6 }, V4Reg(GlobalDefine.ClrAdjRegisterTagAddr.FineGainAdjPara, 0x100, 2));
+            Assert.Equal(new byte[] { 3, 4 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.LatchAdress, 0, 2));
+            Assert.Equal(new byte[] { 0, 0, 0, 1, 0, 0, 1, 0, 1, 1, 0, 0 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.DetectionAddress, 0, 12));
+            Assert.Equal(new byte[] { 0xDD }, V4Reg(GlobalDefine.ScanBoardRegisterTable.DetectionFlag, 0x6FE, 1));
+            Assert.Equal(Encoding.UTF8.GetBytes("Cab-1"), V4Reg(GlobalDefine.ScanBoardRegisterTable.SmartCabinetModuleInfo, 0, 5));
+            Assert.Equal(new byte[] { 5, 0, 0xFF, 0x01, 0xFF, 0xFF, 0xFF }, V4Reg(GlobalDefine.ScanBoardRegisterTable.SmartCabinetModuleInfo, 0x1CA, 7));
+            Assert.Equal(new[] { new byte[] { 3 }, new byte[] { 1 }, new byte[] { 0 } }, TagWrites(GlobalDefine.ScanBoardRegisterTable.AllInOne7FFF));
+            Assert.Equal(new byte[] { 0x11, 0x22 }, V4Reg(0x90, 4, 2));
+            Assert.Equal(new byte[] { 0x33 }, V4Reg(0x91, 0, 1));
+            Assert.Equal(new byte[] { 0x09 }.Concat(new byte[15]), TagWrites(GlobalDefine.ClrAdjRegisterTagAddr.ScanBoardMask).Single());
             Assert.Equal(new byte[] { 3, 0, 0, 128, 0, 0, 0, 128, 0, 64, 0, 3, 0, 0, 0, 0, 0, 128, 0, 64, 0, 3, 1, 0, 0, 64, 0, 128, 0, 64, 0 },
-                TagWrites(Def.ScanBoardRegisterTable.CalculateRunLines).Single());
-            Assert.Equal(new byte[] { 1, 0 }, Tag(Def.ScanBoardRegisterTable.TH_19shu_80HzNomal, 0, 2));
-            Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF }, Tag(18, 0, 3));
-            Assert.Equal(new byte[] { 0x00, 0xFF, 0x0F, 0x00, 0x07 }, Tag(Def.ScanBoardRegisterTable.brightnnessgain, 0, 5));
-            Assert.Equal(new byte[] { 0x01 }, Tag(0x35, 0, 1));
-            Assert.Equal(new byte[] { 0x0F, 0, 1 }, Tag(Def.ScanBoardRegisterTable.SendATAP, 0, 3));
-            Assert.Equal(new byte[] { 0x05, 0, 0, 2, 3, 4, 0xFF }, Tag(Def.ScanBoardRegisterTable.SendATAP, 16, 7));
-            Assert.Equal(new byte[] { 1, 0 }, Tag(Def.ScanBoardRegisterTable.TempCalAlgSwitch, 0, 2));
-            Assert.Equal(new byte[] { 7, 8, 9 }, Tag(Def.ScanBoardRegisterTable.TempCalValC1, 0, 3));
+                TagWrites(GlobalDefine.ScanBoardRegisterTable.CalculateRunLines).Single());
+            Assert.Equal(new byte[] { 1, 0 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.TH_19shu_80HzNomal, 0, 2));
+            Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF }, V4Reg(18, 0, 3));
+            Assert.Equal(new byte[] { 0x00, 0xFF, 0x0F, 0x00, 0x07 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.brightnnessgain, 0, 5));
+            Assert.Equal(new byte[] { 0x01 }, V4Reg(0x35, 0, 1));
+            Assert.Equal(new byte[] { 0x0F, 0, 1 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.SendATAP, 0, 3));
+            Assert.Equal(new byte[] { 0x05, 0, 0, 2, 3, 4, 0xFF }, V4Reg(GlobalDefine.ScanBoardRegisterTable.SendATAP, 16, 7));
+            Assert.Equal(new byte[] { 1, 0 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.TempCalAlgSwitch, 0, 2));
+            Assert.Equal(new byte[] { 7, 8, 9 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.TempCalValC1, 0, 3));
         }
 
         [Fact]
@@ -102,7 +102,7 @@ namespace ScanBoardAccessor.Tests
             Assert.Equal(PackageResult.Normal, v4.SendScanBord(isNCP: true));
 
             Assert.Empty(Device.Writes);
-            Assert.Equal((uint)Def.ClrAdjRegisterTagAddr.ClrAdjParamToSpiFlash, v4.tlvBinPackage.Last().TagAddr);
+            Assert.Equal((uint)GlobalDefine.ClrAdjRegisterTagAddr.ClrAdjParamToSpiFlash, v4.tlvBinPackage.Last().TagAddr);
             Assert.False(v4.isSaveFile);
 
             Assert.Equal(PackageResult.Normal, v4.SetMutiModeData(isNCP: true));
@@ -117,7 +117,7 @@ namespace ScanBoardAccessor.Tests
 
             v4.SendScanBord();
 
-            Assert.Equal(new[] { new byte[] { 0x20 }, new byte[] { 0x00 } }, TagWrites(Def.ScanBoardRegisterTable.ScanBoardReset));
+            Assert.Equal(new[] { new byte[] { 0x20 }, new byte[] { 0x00 } }, TagWrites(GlobalDefine.ScanBoardRegisterTable.ScanBoardReset));
             Assert.False(Chip.RegisterBadPoint);
         }
 
@@ -126,28 +126,28 @@ namespace ScanBoardAccessor.Tests
         {
             Assert.Equal(PackageResult.Normal, v4.SetMutiModeData());
 
-            Assert.Equal(Image.Skip(16).Take(16), Tag(0xA0, 16, 16));
-            Assert.Equal(new byte[] { 0, 0, 0, 1, 0, 0 }, Tag(Def.ScanBoardRegisterTable.DetectionAddress, 0, 6));
-            Assert.Equal(Encoding.UTF8.GetBytes("Cab-1"), Tag(Def.ScanBoardRegisterTable.SmartCabinetModuleInfo, 0, 5));
-            Assert.Equal(new byte[] { 0x11, 0x22 }, Tag(0x90, 4, 2));
+            Assert.Equal(Image.Skip(16).Take(16), V4Reg(0xA0, 16, 16));
+            Assert.Equal(new byte[] { 0, 0, 0, 1, 0, 0 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.DetectionAddress, 0, 6));
+            Assert.Equal(Encoding.UTF8.GetBytes("Cab-1"), V4Reg(GlobalDefine.ScanBoardRegisterTable.SmartCabinetModuleInfo, 0, 5));
+            Assert.Equal(new byte[] { 0x11, 0x22 }, V4Reg(0x90, 4, 2));
             Assert.Equal(new byte[] { 0xFF, 0x01 }, Device.Writes.Last().Data);
-            Assert.Empty(TagWrites(Def.ClrAdjRegisterTagAddr.FineGainAdjPara));
-            Assert.Empty(TagWrites(Def.ScanBoardRegisterTable.CalculateRunLines));
+            Assert.Empty(TagWrites(GlobalDefine.ClrAdjRegisterTagAddr.FineGainAdjPara));
+            Assert.Empty(TagWrites(GlobalDefine.ScanBoardRegisterTable.CalculateRunLines));
         }
 
         [Fact]
         public void FrequencySwitchSendsTheChipStepsOrFallsBackToTheModeSwitch()
         {
             Assert.Equal(PackageResult.Normal, v4.SendFrequencyData());
-            Assert.Equal(3, TagWrites(Def.ScanBoardRegisterTable.AllInOne7FFF).Count);
-            Assert.Equal(new byte[] { 0x11, 0x22 }, Tag(0x90, 4, 2));
-            Assert.Equal(new byte[] { 1, 0 }, Tag(Def.ScanBoardRegisterTable.TH_19shu_80HzNomal, 0, 2));
+            Assert.Equal(3, TagWrites(GlobalDefine.ScanBoardRegisterTable.AllInOne7FFF).Count);
+            Assert.Equal(new byte[] { 0x11, 0x22 }, V4Reg(0x90, 4, 2));
+            Assert.Equal(new byte[] { 1, 0 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.TH_19shu_80HzNomal, 0, 2));
             Assert.Empty(TagWrites(0xA0));
 
             Chip.ChipPlugin.IsSupportFrequency = false;
             Assert.Equal(PackageResult.Normal, v4.SendFrequencyData());
-            Assert.Equal(Image.Skip(16).Take(16), Tag(0xA0, 16, 16));
-            Assert.Equal(3, TagWrites(Def.ScanBoardRegisterTable.AllInOne7FFF).Count);
+            Assert.Equal(Image.Skip(16).Take(16), V4Reg(0xA0, 16, 16));
+            Assert.Equal(3, TagWrites(GlobalDefine.ScanBoardRegisterTable.AllInOne7FFF).Count);
         }
 
         [Theory]
@@ -162,8 +162,8 @@ namespace ScanBoardAccessor.Tests
             Card.ConstData.ChipRegisterGroups[group].Blue = 1;
             v4.SendRecalculate();
 
-            Assert.Equal(new byte[] { 0 }, Tag(Def.ScanBoardRegisterTable.ConfigurationRefreshRateParameter, 0, 1));
-            List<byte[]> writes = TagWrites(Def.ScanBoardRegisterTable.TH_19shu_80HzNomal);
+            Assert.Equal(new byte[] { 0 }, V4Reg(GlobalDefine.ScanBoardRegisterTable.ConfigurationRefreshRateParameter, 0, 1));
+            List<byte[]> writes = TagWrites(GlobalDefine.ScanBoardRegisterTable.TH_19shu_80HzNomal);
             Assert.Equal(new byte[] { 0, 0 }, writes[0]);
             Assert.Equal(new byte[] { 1, 0 }, writes[2]);
         }
@@ -175,7 +175,7 @@ namespace ScanBoardAccessor.Tests
 
             v4.SendRecalculate();
 
-            Assert.Equal((uint)Def.ScanBoardRegisterTable.ConfigurationRefreshRateParameter, Assert.Single(Device.Writes).Address);
+            Assert.Equal((uint)GlobalDefine.ScanBoardRegisterTable.ConfigurationRefreshRateParameter, Assert.Single(Device.Writes).Address);
         }
     }
 }

@@ -92,7 +92,7 @@ namespace ScanBoardAccessor.Opration
         internal static uint[] BuildTable(int count, double range, double gamma, uint maxGamma, int bitDepth, int width, bool isHighValid, float lumRatio)
         {
             int extra = Math.Max(0, width - bitDepth);
-            double top = (double)maxGamma * (isHighValid ? 1 : Math.Pow(2, extra));
+            double top = maxGamma * (isHighValid ? 1 : Math.Pow(2, extra));
             int shift = isHighValid ? extra : 0;
             uint[] table = new uint[count];
             for (int i = 0; i < count; i++)

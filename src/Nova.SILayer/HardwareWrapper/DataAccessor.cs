@@ -51,10 +51,10 @@ namespace Nova.SILayer.HardwareWrapper
             PackageResult result = PackageResult.Success;
             foreach (AbstractEquipment equipment in targets)
             {
-                PackageResult one = equipment.SendData(package, isBin, clientTimeout);
+                PackageResult equipmentResult = equipment.SendData(package, isBin, clientTimeout);
                 if (result == PackageResult.Success)
                 {
-                    result = one;
+                    result = equipmentResult;
                 }
             }
             if (package is PackageRequestV3 packageV3)
