@@ -272,11 +272,11 @@ namespace ScanBoardAccessor
             // The register takes the frequency divided by 8, rounded to the nearest integer. For
             // example, 3840 gives 480.
             int hexClk = (int)Math.Round(frequency / 8.0f, 0);
-            byte[] num = BitConverter.GetBytes(hexClk);
+            byte[] clkBytes = BitConverter.GetBytes(hexClk);
             // Only the low three bytes are sent, least significant first, as BitConverter orders
             // them on little-endian hardware. For 480, the bytes are 0xE0, 0x01, 0x00. Values of 8
             // * 2^24 or more lose their top byte.
-            byte[] data = new byte[3] { num[0], num[1], num[2] };
+            byte[] data = new byte[3] { clkBytes[0], clkBytes[1], clkBytes[2] };
 
             // The first packet's result is ignored. Only the frequency data packet decides whether
             // the follow-up is sent.
@@ -466,7 +466,7 @@ namespace ScanBoardAccessor
             if (ConstFunctionList.Instance.IsSupportHighBitDepth)
             {
                 double lowGrayCalculation = 0.0625;
-                int num = 0;
+                int grayNumber = 0;
 
                 // 取模组通用参数
                 List<Tuple<string, Common.ImageQuality.CommonData.ModelCommonParam>> modelCommonParams = new List<Tuple<string, Common.ImageQuality.CommonData.ModelCommonParam>>();
@@ -478,9 +478,9 @@ namespace ScanBoardAccessor
                 if (value != null)
                 {
                     lowGrayCalculation = ImageEngineConverter.ConvertLowGraySetToValue(value.Item2.GrayCoefficient);
-                    num = value.Item2.GrayNumber;
+                    grayNumber = value.Item2.GrayNumber;
                 }
-                Dictionary<GammaSource, List<Dictionary<bool, int[]>>> gt = GammaCommon.Instance.GetGammaTable(lowGrayCalculation, num);
+                Dictionary<GammaSource, List<Dictionary<bool, int[]>>> gt = GammaCommon.Instance.GetGammaTable(lowGrayCalculation, grayNumber);
                 List<PackageRequestV3> gammaPackages = FormateVonversion(gt);
                 if (gammaPackages != null)
                 {
@@ -542,14 +542,14 @@ namespace ScanBoardAccessor
 
                     // The cached table is replaced before the send decision, so the next call sees
                     // this table as unchanged.
-                    bool flag = Helper.ByteArraysEqual((tempDict.ElementAt(0).Value), Common.Params.ConstValue.TempCalibrationData);
-                    if (!flag)
+                    bool isSameTable = Helper.ByteArraysEqual((tempDict.ElementAt(0).Value), Common.Params.ConstValue.TempCalibrationData);
+                    if (!isSameTable)
                     {
                         Common.Params.ConstValue.TempCalibrationData = tempDict.ElementAt(0).Value;
                     }
                     // The clear, data, checksum and restore writes travel together. Skipping any
                     // of them would leave the table cleared or unverified.
-                    if (Common.Params.ConstValue.IsFirstSendBigTable || (Common.Params.ConstValue.IsSendBigTable || !flag)) //不点击发送点表则不发送点表
+                    if (Common.Params.ConstValue.IsFirstSendBigTable || (Common.Params.ConstValue.IsSendBigTable || !isSameTable)) //不点击发送点表则不发送点表
                     {
                         SendPackage(GetPackage(new byte[1] { 0x05 }, 0x1000075, 100), isPublicD, listEquip, isBroad);//清空TC表
                         SendPackage(GetPackage(tempDict.ElementAt(0).Value, 0x2C000000, 100), isPublicD, listEquip, isBroad);//TC数据
@@ -832,28 +832,28 @@ namespace ScanBoardAccessor
                 SendPackage(GetPackage(dat1, 0x2000501), isPublicD, listEquip, isBroad);
             }
 
-            byte[] sq = new byte[3] { 0, 0, 0 };
-            byte[] eq = new byte[3] { 0, 0, 0 };
+            byte[] downThreshold = new byte[3] { 0, 0, 0 };
+            byte[] upThreshold = new byte[3] { 0, 0, 0 };
 
             byte gammaStartPoint = 0;
             if (Common.Params.ConstFunctionList.Instance.DynamicCorrectionV2)
             {
                 // Each threshold is sent as 3 bytes, least significant first. Bits above 24 are
                 // dropped.
-                sq[0] = (byte)(cabinetCorrectionThreshold.CabinetThresholdDownGamma);
-                sq[1] = (byte)((cabinetCorrectionThreshold.CabinetThresholdDownGamma) >> 8);
-                sq[2] = (byte)((cabinetCorrectionThreshold.CabinetThresholdDownGamma) >> 16);
+                downThreshold[0] = (byte)(cabinetCorrectionThreshold.CabinetThresholdDownGamma);
+                downThreshold[1] = (byte)((cabinetCorrectionThreshold.CabinetThresholdDownGamma) >> 8);
+                downThreshold[2] = (byte)((cabinetCorrectionThreshold.CabinetThresholdDownGamma) >> 16);
 
-                eq[0] = (byte)cabinetCorrectionThreshold.CabinetThresholdUpGamma;
-                eq[1] = (byte)((cabinetCorrectionThreshold.CabinetThresholdUpGamma) >> 8);
-                eq[2] = (byte)((cabinetCorrectionThreshold.CabinetThresholdUpGamma) >> 16);
+                upThreshold[0] = (byte)cabinetCorrectionThreshold.CabinetThresholdUpGamma;
+                upThreshold[1] = (byte)((cabinetCorrectionThreshold.CabinetThresholdUpGamma) >> 8);
+                upThreshold[2] = (byte)((cabinetCorrectionThreshold.CabinetThresholdUpGamma) >> 16);
 
                 // Bit 4 carries the down-threshold enable, bit 5 carries the up-threshold enable,
                 // and the low bits are always 3. Both enabled gives 0x33, and neither gives 0x03.
                 gammaStartPoint = (byte)(((cabinetCorrectionThreshold.CabinetThresholdDownEn ? 1 : 0) << 4) + ((cabinetCorrectionThreshold.CabinetThresholdUpEn ? 1 : 0) << 5) + 3);
 
-                SendPackage(GetPackage(sq, 0x2000438, 50, 0, 0, 0), isPublicD, listEquip, isBroad);
-                SendPackage(GetPackage(eq, 0x200043B, 50, 0, 0, 0), isPublicD, listEquip, isBroad);
+                SendPackage(GetPackage(downThreshold, 0x2000438, 50, 0, 0, 0), isPublicD, listEquip, isBroad);
+                SendPackage(GetPackage(upThreshold, 0x200043B, 50, 0, 0, 0), isPublicD, listEquip, isBroad);
                 SendPackage(GetPackage(new byte[] { gammaStartPoint }, 0x200044C, 50, 0, 0, 0), isPublicD, listEquip, isBroad);//分段阀值以及开关
             }
         }
@@ -1453,31 +1453,31 @@ namespace ScanBoardAccessor
             else if ((chip.ChipPlugin.VsFreqVersion == FreVerionEnum.MultiChipFreq_3 || chip.ChipPlugin.VsFreqVersion == FreVerionEnum.MultiChip_Other_Freq) && icChip != null)
             {
                 //OE
-                byte[] data3 = ScanBoardOperate.Instance.GetOETable(card);
+                byte[] oeTable = ScanBoardOperate.Instance.GetOETable(card);
 
-                if (data3 != null)
+                if (oeTable != null)
                 {
-                    SendPackage(GetPackage(data3, 0x6000000, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
+                    SendPackage(GetPackage(oeTable, 0x6000000, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
                 }
 
-                var dic = ScanBoardOperate.Instance.GetRamTable(card);
+                var ramTables = ScanBoardOperate.Instance.GetRamTable(card);
 
                 // RAM tables 4, 5 and 2 are queued only when present. A missing key sends nothing
                 // for that address.
-                if (dic.ContainsKey(4))
+                if (ramTables.ContainsKey(4))
                 {
-                    SendPackage(GetPackage(dic[4], 0xE000000, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
+                    SendPackage(GetPackage(ramTables[4], 0xE000000, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
                 }
 
-                if (dic.ContainsKey(5))
+                if (ramTables.ContainsKey(5))
                 {
-                    SendPackage(GetPackage(dic[5], 0xF000000, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
+                    SendPackage(GetPackage(ramTables[5], 0xF000000, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
                 }
 
                 //配置参数
-                if (dic.ContainsKey(2))
+                if (ramTables.ContainsKey(2))
                 {
-                    SendPackage(GetPackage(dic[2], 0x1000000, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
+                    SendPackage(GetPackage(ramTables[2], 0x1000000, 0, 0, 0, 0), isPublicD, listEquip, isBroad);
                 }
 
                 if (chip2 != null)
@@ -1711,17 +1711,17 @@ namespace ScanBoardAccessor
                 return;
             }
 
-            Dictionary<FreVerionEnum, byte> dic = new Dictionary<FreVerionEnum, byte>() {
+            Dictionary<FreVerionEnum, byte> versionCodes = new Dictionary<FreVerionEnum, byte>() {
                         { FreVerionEnum.OldVersion, 0x00 },
                         { FreVerionEnum.Freq1_0, 0x01 },
                         { FreVerionEnum.MultiChipFreq1_0, 0x03 },
                         { FreVerionEnum.MultiChipFreq_3, 0x05 } };
 
-            if (dic.ContainsKey(chip.ChipPlugin.VsFreqVersion))
+            if (versionCodes.ContainsKey(chip.ChipPlugin.VsFreqVersion))
             {
                 // Offset 130 receives the code of the selected chip's frequency version. This is
                 // the same offset ReplaceFrequencyVersion is expected to own in the group data.
-                datas[130] = dic[chip.ChipPlugin.VsFreqVersion];
+                datas[130] = versionCodes[chip.ChipPlugin.VsFreqVersion];
             }
         }
 
@@ -1759,7 +1759,7 @@ namespace ScanBoardAccessor
                 {
                     double calculationMethod = 0.0625;
 
-                    int num = 0;
+                    int grayNumber = 0;
 
                     // 取模组通用参数
                     List<Tuple<string, Common.ImageQuality.CommonData.ModelCommonParam>> modelCommonParams = new List<Tuple<string, Common.ImageQuality.CommonData.ModelCommonParam>>();
@@ -1769,9 +1769,9 @@ namespace ScanBoardAccessor
                     if (value != null)
                     {
                         calculationMethod = ImageEngineConverter.ConvertLowGraySetToValue(value.Item2.GrayCoefficient);
-                        num = value.Item2.GrayNumber;
+                        grayNumber = value.Item2.GrayNumber;
                     }
-                    Dictionary<GammaSource, List<Dictionary<bool, int[]>>> gt = GammaCommon.Instance.GetGammaTable(calculationMethod, num);
+                    Dictionary<GammaSource, List<Dictionary<bool, int[]>>> gt = GammaCommon.Instance.GetGammaTable(calculationMethod, grayNumber);
                     List<PackageRequestV3> gammaPackages = FormateVonversion(gt);
                     // A null result from FormateVonversion means there was no gamma table. It is
                     // reported with the same code as the out-of-cabinet case.
@@ -2234,7 +2234,7 @@ namespace ScanBoardAccessor
             List<FlashMessageInfo> colLine = card.ConstData.ModuleFlashInfo.FlashMessages.AsEnumerable().OrderBy(r => r.FlashX).ThenBy(r => r.FlashY).ToList();
             // For example, three flash entries give 3 * 16 + 16 = 64 bytes.
             int length = colLine.Count * 16 + 16;
-            int num = 0;
+            int busCount = 0;
             byte[] datas = new byte[length];
 
             datas[0] = (byte)(card.ConstData.ModuleFlashInfo.TopOInfoValidL);
@@ -2245,10 +2245,10 @@ namespace ScanBoardAccessor
             {
                 if (item.BusIndex != 0xFF)
                 {
-                    num++;
+                    busCount++;
                 }
             }
-            datas[2] = (byte)(num);
+            datas[2] = (byte)(busCount);
 
             for (int i = 0; i < colLine.Count; i++)
             {
@@ -2288,12 +2288,12 @@ namespace ScanBoardAccessor
                 // replaced when it differs. The table is sent only on the first send, on an
                 // explicit request, or on a change. An empty archive counts as a change, so the
                 // clear and restore commands still go out with no data between them.
-                bool flag = tempDict.Count > 0 && Helper.ByteArraysEqual((tempDict.ElementAt(0).Value), Common.Params.ConstValue.TempCalibrationData);
-                if ((tempDict.Count > 0) && !flag)
+                bool isSameTable = tempDict.Count > 0 && Helper.ByteArraysEqual((tempDict.ElementAt(0).Value), Common.Params.ConstValue.TempCalibrationData);
+                if ((tempDict.Count > 0) && !isSameTable)
                 {
                     Common.Params.ConstValue.TempCalibrationData = tempDict.ElementAt(0).Value;
                 }
-                if (Common.Params.ConstValue.IsFirstSendBigTable || (Common.Params.ConstValue.IsSendBigTable ||!flag))  //不点击发送点表则不发送点表
+                if (Common.Params.ConstValue.IsFirstSendBigTable || (Common.Params.ConstValue.IsSendBigTable ||!isSameTable))  //不点击发送点表则不发送点表
                 {
                     SendPackage(GetPackage(new byte[1] { 0x05 }, 0x1000075, 0, 0, 0, 0), isPublicD, listEquip, isBroad);//清空TC表
                     if (tempDict.Count > 0)
